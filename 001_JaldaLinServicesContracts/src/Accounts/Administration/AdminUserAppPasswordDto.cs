@@ -1,0 +1,10 @@
+namespace JaldaLin.Services.Contracts.Accounts.Administration
+{
+  /// <summary>
+  /// Adds the owning account.
+  /// </summary>
+  public class AdminUserAppPasswordDto : UserAppPasswordDto
+  {
+    public string AccountId { get; set; }
+  }
+}

@@ -1,0 +1,10 @@
+namespace JaldaLin.Services.Contracts.Authentication
+{
+  /// <summary>
+  /// Adds an option to hide remember-me.
+  /// </summary>
+  public class PasswordIdentityProviderDto : IdentityProviderDto
+  {
+    public bool DisableRememberMe { get; set; }
+  }
+}

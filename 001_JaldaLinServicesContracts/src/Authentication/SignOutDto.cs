@@ -1,0 +1,9 @@
+namespace JaldaLin.Services.Contracts.Authentication
+{
+  /// <summary>
+  /// Has no members.
+  /// </summary>
+  public class SignOutDto
+  {
+  }
+}

@@ -1,0 +1,9 @@
+namespace JaldaLin.Services.Contracts.Companion
+{
+  /// <summary>
+  /// Has no members.
+  /// </summary>
+  public class CompanionClientInstallationPackageDownloadDto
+  {
+  }
+}

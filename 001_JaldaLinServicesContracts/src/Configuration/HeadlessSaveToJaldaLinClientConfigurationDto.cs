@@ -1,0 +1,9 @@
+namespace JaldaLin.Services.Contracts.Configuration
+{
+  /// <summary>
+  /// Adds nothing to its base.
+  /// </summary>
+  public class HeadlessSaveToJaldaLinClientConfigurationDto : SaveToJaldaLinClientConfigurationDto
+  {
+  }
+}

@@ -1,0 +1,6 @@
+namespace JaldaLin.Services.Contracts.DocumentManagement
+{
+    public class DocumentFilePreviewDto
+    {
+    }
+}

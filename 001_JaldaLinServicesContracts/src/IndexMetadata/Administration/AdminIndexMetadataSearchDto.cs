@@ -1,0 +1,6 @@
+namespace JaldaLin.Services.Contracts.IndexMetadata.Administration
+{
+    public class AdminIndexMetadataSearchDto : IndexMetadataSearchDto
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace JaldaLin.Services.Contracts.Logging
+{
+    public class AdminAccountLogEventDto : LogEventDto
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace JaldaLin.Services.Contracts.Reporting.Administration
+{
+    public class AdminReportDetailsDto : BaseReportDetailsDto
+    {
+    }
+}

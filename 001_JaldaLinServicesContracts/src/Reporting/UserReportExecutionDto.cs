@@ -1,0 +1,6 @@
+namespace JaldaLin.Services.Contracts.Reporting
+{
+    public class UserReportExecutionDto : BaseReportExecutionDto
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace JaldaLin.Services.Contracts.Reporting
+{
+    public class UserReportSearchDto
+    { 
+        public string ReportId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace JaldaLin.Services.Contracts.Security
+{
+    public class DocumentStateAccessRights
+    {
+        public string DocumentStateId { get; set; }
+
+        public DocumentAccessRight[] AccessRights { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace JaldaLin.Services.Contracts.IndexMetadata.Administration
+{
+    /// <summary>
+    /// Adds no members to StructuredIndexValueMetadataSearchDto.
+    /// </summary>
+    public class AdminStructuredIndexValueMetadataSearchDto : StructuredIndexValueMetadataSearchDto
+    {
+    }
+}

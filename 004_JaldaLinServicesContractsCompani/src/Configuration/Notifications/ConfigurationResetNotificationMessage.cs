@@ -1,0 +1,8 @@
+using JaldaLin.Services.Contracts.Companion.General.Notifications;
+
+namespace JaldaLin.Services.Contracts.Companion.Configuration.Notifications
+{
+    public class ConfigurationResetNotificationMessage : NotificationMessage
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using JaldaLin.Services.Contracts.Companion.General.Requests;
+
+namespace JaldaLin.Services.Contracts.Companion.Configuration.Requests
+{
+    public class ConfigurationListClientsRequestMessage : RequestMessage
+    {
+    }
+}

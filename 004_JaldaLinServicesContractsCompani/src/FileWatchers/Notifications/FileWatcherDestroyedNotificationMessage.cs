@@ -1,0 +1,11 @@
+using JaldaLin.Services.Contracts.Companion.General.Notifications;
+
+namespace JaldaLin.Services.Contracts.Companion.FileWatchers.Notifications
+{
+	/// <summary>
+	/// No payload; the destroyed watcher comes from context.
+	/// </summary>
+	public class FileWatcherDestroyedNotificationMessage : NotificationMessage
+	{
+	}
+}

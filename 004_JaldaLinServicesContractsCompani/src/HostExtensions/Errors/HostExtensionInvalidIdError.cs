@@ -1,0 +1,9 @@
+namespace JaldaLin.Services.Contracts.Companion.HostExtensions.Errors
+{
+	/// <summary>
+	/// Raised when an extension id matches no known extension.
+	/// </summary>
+	public class HostExtensionInvalidIdError : HostExtensionError
+	{
+	}
+}

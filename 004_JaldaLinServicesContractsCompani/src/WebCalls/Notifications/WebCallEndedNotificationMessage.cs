@@ -1,0 +1,11 @@
+using JaldaLin.Services.Contracts.Companion.General.Notifications;
+
+namespace JaldaLin.Services.Contracts.Companion.WebCalls.Notifications
+{
+	/// <summary>
+	/// No payload; the ended call is identified through message context.
+	/// </summary>
+	public class WebCallEndedNotificationMessage : NotificationMessage
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace JaldaLin.Companion.Configuration
+{
+    /// <summary>
+    /// Debug switches read at startup.
+    /// </summary>
+    public interface IDebugConfiguration
+    {
+        public bool IsBrowserInDebugMode { get; }
+    }
+}
