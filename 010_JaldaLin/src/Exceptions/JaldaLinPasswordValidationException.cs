@@ -26,12 +26,12 @@ namespace JaldaLin.Exceptions
 		}
 
 		public JaldaLinPasswordValidationException(Exception innerException, string message)
-			: base(innerException, PasswordValidationMessage) {
+			: base(PasswordValidationMessage, innerException) {
 			ValidationErrors = new[] { message };
 		}
 
 		public JaldaLinPasswordValidationException(Exception innerException, IEnumerable<string> messages)
-			: base(innerException, PasswordValidationMessage) {
+			: base(PasswordValidationMessage, innerException) {
 			ValidationErrors = messages;
 		}
 	}

@@ -1,3 +1,4 @@
+using JaldaLin.Validations;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 

@@ -401,7 +401,7 @@ namespace JaldaLin.IO
                         if (TimeSpan.FromTicks(currentElapsedTimestamp - fileState.LastObservedFileActivityTimestamp) >= TimeSpan.FromMilliseconds(MinFileStabilizedIntervalMilliseconds))
                         {
                             //File has stopped changing, but check if it's locked; if it's locked, we need to wait to report
-                            if (!_accessibleOnly || FileSystemUtilities.IsFileAccessible(fileId.FilePath, share: true))
+                            if (!_accessibleOnly || FileSystemUtilities.IsFileAccessible(fileId.FilePath, exclusiveAccessRequired: false))
                             {
                                 currentSnapshotToReport.Add(fileId);
                                 fileState.Status = FolderMonitorFileStatus.Reported;
