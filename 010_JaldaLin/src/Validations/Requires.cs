@@ -2,6 +2,7 @@ namespace JaldaLin.Validations
 {
     using System;
     using System.Collections;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
 
@@ -50,9 +51,9 @@ namespace JaldaLin.Validations
             NotNullOrNullElements(values, parameterName);
         }
 
-        public static void NotDefault<T>(T value, string parameterName) where T : struct
+        public static void NotDefault<T>(T value, string parameterName)
         {
-            if (value.Equals(default(T)))
+            if (EqualityComparer<T>.Default.Equals(value, default(T)))
                 throw new ArgumentException("The value cannot be the default value.", parameterName);
         }
 
