@@ -23,7 +23,7 @@ namespace JaldaLin.Application.WebApi
         /// <summary>
         /// requestData may be null; it becomes the initial RequestData of the request.
         /// </summary>
-        internal WebApiClientRequestBuilder(object requestData)
+        internal WebApiClientRequestBuilder(object requestData = null)
         {
             _request = new WebApiClientRequest(requestData);
         }

@@ -1,4 +1,5 @@
 using JaldaLin.Validations;
+using WebApiClientRequestStatus = JaldaLin.Application.WebApi.WebApiRequestStatus;
 
 namespace JaldaLin.Application.WebApi.Events
 {
