@@ -290,7 +290,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Services
             {
                 case ToastNotificationMessageType.Error: return ToolTipIcon.Error;
                 case ToastNotificationMessageType.Warning: return ToolTipIcon.Warning;
-                case ToastNotificationMessageType.Information: return ToolTipIcon.Info;
+                case ToastNotificationMessageType.Informational: return ToolTipIcon.Info;
                 default: return ToolTipIcon.None;
             }
         }

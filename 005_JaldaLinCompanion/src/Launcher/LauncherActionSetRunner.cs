@@ -407,7 +407,7 @@ namespace JaldaLin.Companion.Launcher
 
                             this._platformUtilities.TerminateProcess(
                                 action.Destination,
-                                isForceful: false,
+                                killProcess: false,
                                 action.WaitTimeMilliseconds.Value);
 
                             break;
@@ -417,7 +417,7 @@ namespace JaldaLin.Companion.Launcher
 
                             this._platformUtilities.TerminateProcess(
                                 action.Destination,
-                                isForceful: true,
+                                killProcess: true,
                                 action.WaitTimeMilliseconds.Value);
 
                             break;

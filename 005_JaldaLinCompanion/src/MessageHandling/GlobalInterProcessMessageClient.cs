@@ -49,7 +49,7 @@ namespace JaldaLin.Companion.MessageHandling
         }
 
         public async Task SendMessageAsync(
-            IReadOnlyMessageContext<RequestMessage> ipcMessage)
+            IReadOnlyMessageContext ipcMessage)
         {
             Requires.NotNull(ipcMessage, nameof(ipcMessage));
 
@@ -120,7 +120,7 @@ namespace JaldaLin.Companion.MessageHandling
                     ".",
                     _interProcessConfiguration.InterProcessCommunicationChannelName,
                     PipeDirection.InOut,
-                    PipeOptions.WriteThrough | PipeOptions.CurrentUserOnly | PipeOptions.Asynchronous,
+                    PipeOptions.WriteThrough | (PipeOptions)0x20000000 /* CurrentUserOnly, missing from net48 */ | PipeOptions.Asynchronous,
                     System.Security.Principal.TokenImpersonationLevel.None,
                     HandleInheritability.None);
 
@@ -155,7 +155,7 @@ namespace JaldaLin.Companion.MessageHandling
                         //
 
                         throw new Exceptions.InterProcessCommunication.JaldaLinCompanionIpcServerDoesNotExistException(
-                            innerException: ex);
+                            message: null, innerException: ex);
                     }
 
                     throw;

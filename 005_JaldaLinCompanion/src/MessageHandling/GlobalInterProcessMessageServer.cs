@@ -178,7 +178,7 @@ namespace JaldaLin.Companion.MessageHandling
                                 PipeDirection.InOut,
                                 maxNumberOfServerInstances: 1,
                                 PipeTransmissionMode.Byte,
-                                PipeOptions.WriteThrough | PipeOptions.CurrentUserOnly | PipeOptions.Asynchronous);
+                                PipeOptions.WriteThrough | (PipeOptions)0x20000000 /* CurrentUserOnly, missing from net48 */ | PipeOptions.Asynchronous);
 
                             retry = false;
                         }
@@ -207,7 +207,7 @@ namespace JaldaLin.Companion.MessageHandling
                                 attemptStopwatch.Stop();
 
                                 throw new Exceptions.InterProcessCommunication.JaldaLinCompanionIpcServerAlreadyStartedException(
-                                    innerException: ex);
+                                    message: null, innerException: ex);
                             }
                         }
                     }
@@ -345,7 +345,7 @@ namespace JaldaLin.Companion.MessageHandling
                     //
                     // Deserialize the message.
                     //
-                    IReadOnlyMessageContext<Message> ipcMessage = _messageSerializer.DeserializeMessage(decryptedSerializedMessage);
+                    IReadOnlyMessageContext ipcMessage = _messageSerializer.DeserializeMessage(decryptedSerializedMessage);
 
                     // Only requests are handled; any other message type is an error.
                     if (!(ipcMessage.Message is RequestMessage requestMessage))

@@ -4,7 +4,7 @@ using JaldaLin.Companion.MessageHandling;
 using JaldaLin.Serialization;
 using JaldaLin.Web.ContentFormatters;
 using JaldaLin.Services.Contracts.Companion.General;
-using JaldaLin.Services.Contracts.Companion.General.MessageContexts;
+using JaldaLin.Services.Contracts.Companion.General.Contexts;
 using JaldaLin.Services.Contracts.Companion.General.Requests;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -36,7 +36,7 @@ namespace JaldaLin.Companion.MessageHandling
             Requires.NotNull(message, nameof(message));
 
             #if DEBUG
-            Debug.WriteLine("Serializing message: {0}", string.Join(", ", message.CoreMessage.GetType().Name));
+            Debug.WriteLine("Serializing message: {0}", string.Join(", ", message.Message.GetType().Name));
             #endif
 
             var interopDto = message.ToInteropDto();
@@ -64,7 +64,7 @@ namespace JaldaLin.Companion.MessageHandling
             var readOnlyMessageContext = new ReadOnlyMessageContext(interopDto.Message, interopDto.MessageContexts);
 
             #if DEBUG
-            Debug.WriteLine("The following message was deserialized: '{0}'", readOnlyMessageContext.CoreMessage.GetType().Name);
+            Debug.WriteLine("The following message was deserialized: '{0}'", readOnlyMessageContext.Message.GetType().Name);
             #endif
 
             return readOnlyMessageContext;

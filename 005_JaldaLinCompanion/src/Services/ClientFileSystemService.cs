@@ -279,7 +279,7 @@ namespace JaldaLin.Companion.Services
                         fileStream.Position = 0;
                     }
 
-                    var fileStreamLock = new FileStreamReservationLockToken(fileStream, ResourceLockTokenType.Exclusive);
+                    var fileStreamLock = new FileStreamReservationLockToken(fileStream, ResourceLockTokenType.Exclusive, ResourceLockOptions.Default);
 
                     try
                     {
@@ -332,7 +332,7 @@ namespace JaldaLin.Companion.Services
             var fileSystemLockTokenIdentityContext = request.GetContext<FileSystemLockTokenIdentityMessageContext>();
             try
             {
-                var fileLock = new FileStreamReservationLockToken(fileSystemPathContext.Path, FileMode.Open, FileAccess.ReadWrite);
+                var fileLock = new FileStreamReservationLockToken(fileSystemPathContext.Path, FileMode.Open, FileAccess.ReadWrite, ResourceLockOptions.Default);
 
                 try
                 {
@@ -588,7 +588,7 @@ namespace JaldaLin.Companion.Services
                     var dirInfo = new DirectoryInfo(fileSystemPathContext.Path);
                     if (infoToSet.Attributes != null)
                     {
-                        FileAttributes combinedAttributes = infoToSet.Attributes.Aggregate(FileAttributes.None, (acc, current) => acc | current);
+                        FileAttributes combinedAttributes = infoToSet.Attributes.Aggregate(default(FileAttributes), (acc, current) => acc | current);
                         dirInfo.Attributes = combinedAttributes;
                     }
 
@@ -603,7 +603,7 @@ namespace JaldaLin.Companion.Services
                     var fileInfo = new FileInfo(fileSystemPathContext.Path);
                     if (infoToSet.Attributes != null)
                     {
-                        FileAttributes combinedAttributes = infoToSet.Attributes.Aggregate(FileAttributes.None, (acc, current) => acc | current);
+                        FileAttributes combinedAttributes = infoToSet.Attributes.Aggregate(default(FileAttributes), (acc, current) => acc | current);
                         fileInfo.Attributes = combinedAttributes;
                     }
 
@@ -856,7 +856,7 @@ namespace JaldaLin.Companion.Services
                 var sourceFileStream = await sourceFileLockToken.FileStreamReservationLockToken.GetResourceAsync();
                 sourceFileStream.Position = 0;
 
-                string destinationFolderPrefix = Path.EndsInDirectorySeparator(destinationFolderPath)
+                string destinationFolderPrefix = destinationFolderPath.EndsWith(Path.DirectorySeparatorChar.ToString()) || destinationFolderPath.EndsWith(Path.AltDirectorySeparatorChar.ToString())
                     ? destinationFolderPath
                     : destinationFolderPath + Path.DirectorySeparatorChar;
 

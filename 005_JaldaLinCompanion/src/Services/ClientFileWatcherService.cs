@@ -195,7 +195,7 @@ namespace JaldaLin.Companion.Services
                                 .AccessibleOnly()
                                 .Recursive(fileWatcherInfo.Configuration.IsRecursive)
                                 .SetCancellationToken(combinedCancellationTokenSource.Token)
-                                .SetCallback(onFileAvailable, notifyFilesAlreadyPresentAtTagetLocation: true)
+                                .SetCallback(onFileAvailable, true)
                                 .ActivateContinuousMonitoring());
                     }
                     catch (OperationCanceledException)

@@ -12,8 +12,11 @@ using JaldaLin.Companion.Configuration;
 using JaldaLin.Companion.Contexts;
 using JaldaLin.Companion.Exceptions.General;
 using JaldaLin.Companion.Exceptions.HostEnvironment;
+using JaldaLin.Companion.Exceptions.Platform;
 using JaldaLin.Companion.MessageHandling;
 using JaldaLin.Companion.Platform;
+using JaldaLin.Services.Contracts.Companion.HostEnvironment.Contexts;
+using JaldaLin.Services.Contracts.Companion.HostEnvironment.Data;
 using JaldaLin.Services.Contracts.Companion.HostEnvironment.Notifications;
 using JaldaLin.Services.Contracts.Companion.HostEnvironment.Requests;
 using JaldaLin.Services.Contracts.Companion.WebCalls.Data;
@@ -21,7 +24,6 @@ using JaldaLin.Services.Contracts.Companion.WebCalls.Notifications;
 using JaldaLin.Services.Contracts.Companion.WebCalls.Requests;
 using Microsoft.Extensions.Logging;
 using JaldaLin.Validations;
-using File = JaldaLin.IO.File;
 using Path = System.IO.Path;
 
 namespace JaldaLin.Companion.Services
@@ -107,10 +109,145 @@ namespace JaldaLin.Companion.Services
             }));
         }
 
+        /// <summary>
+        /// Listens to process launch requests: starts the process, watches it for up to
+        /// MaxMonitoringMilliseconds (no limit when null), captures the redirected output and applies
+        /// the launch's success rules. The process id goes back in a process identity context.
+        /// </summary>
+        public async Task<IReadOnlyMessageContext<HostEnvironmentProcessLaunchedNotificationMessage>> LaunchProcessAsync(IReadOnlyMessageContext<HostEnvironmentLaunchProcessRequestMessage> request)
+        {
+            Requires.NotNull(request, nameof(request));
+            Requires.NotNull(request.Message, nameof(request.Message));
+            var launchInfo = request.Message.LaunchProcessInfo;
+            Requires.NotNull(launchInfo, nameof(request.Message.LaunchProcessInfo));
+            Requires.NotNullOrEmpty(launchInfo.FileName, nameof(launchInfo.FileName));
 
+            var startInfo = new ProcessStartInfo(_envVarResolver.ResolveString(launchInfo.FileName))
+            {
+                Arguments = string.Join(" ", (launchInfo.Arguments ?? Array.Empty<string>()).Select(QuoteArgument)),
+                CreateNoWindow = launchInfo.CreateNoWindow,
+                UseShellExecute = launchInfo.UseShellExecute,
+                RedirectStandardOutput = launchInfo.RedirectStandardOutput,
+                RedirectStandardError = launchInfo.RedirectStandardError,
+                WindowStyle = launchInfo.WindowStyle ?? ProcessWindowStyle.Normal,
+                Verb = launchInfo.Verb ?? string.Empty,
+                WorkingDirectory = string.IsNullOrEmpty(launchInfo.WorkingDirectory) ? string.Empty : _envVarResolver.ResolveString(launchInfo.WorkingDirectory),
+            };
 
+            Process process;
+            try
+            {
+                process = Process.Start(startInfo) ?? throw new JaldaLinCompanionPlatformProcessLaunchException($"No process was started for '{startInfo.FileName}'.");
+            }
+            catch (Exception ex) when (!(ex is JaldaLinCompanionPlatformProcessLaunchException))
+            {
+                throw new JaldaLinCompanionPlatformProcessLaunchException($"The process '{startInfo.FileName}' could not be launched.", ex);
+            }
 
+            _launchedProcesses[process.Id] = launchInfo;
+            var standardOutput = launchInfo.RedirectStandardOutput ? process.StandardOutput.ReadToEndAsync() : Task.FromResult<string>(null);
+            var standardError = launchInfo.RedirectStandardError ? process.StandardError.ReadToEndAsync() : Task.FromResult<string>(null);
+            var hasExited = await Task.Run(() => process.WaitForExit(launchInfo.MaxMonitoringMilliseconds ?? -1)).ConfigureAwait(false);
 
+            if (!hasExited && launchInfo.FailIfNotExitedAfterMaxMonitoring)
+            {
+                throw new JaldaLinCompanionPlatformProcessLaunchException($"The process '{startInfo.FileName}' did not exit within {launchInfo.MaxMonitoringMilliseconds} ms.");
+            }
+
+            var exitCode = hasExited ? process.ExitCode : (int?)null;
+            var output = hasExited ? Truncate(await standardOutput.ConfigureAwait(false), launchInfo.MaxRedirectStandardOutputCharacters) : null;
+            var error = hasExited ? Truncate(await standardError.ConfigureAwait(false), launchInfo.MaxRedirectStandardErrorCharacters) : null;
+
+            if (exitCode.HasValue && launchInfo.SuccessExitCodes != null && launchInfo.SuccessExitCodes.Length > 0 && !launchInfo.SuccessExitCodes.Contains(exitCode.Value))
+            {
+                throw new JaldaLinCompanionPlatformProcessLaunchException($"The process '{startInfo.FileName}' exited with the code {exitCode}.");
+            }
+
+            if (launchInfo.FailIfStandardErrorContainsData && !string.IsNullOrEmpty(error))
+            {
+                throw new JaldaLinCompanionPlatformProcessLaunchException($"The process '{startInfo.FileName}' wrote to its standard error: {error}");
+            }
+
+            return request.CloneFor(new HostEnvironmentProcessLaunchedNotificationMessage
+            {
+                LaunchProcessInfo = launchInfo,
+                ExitCode = exitCode,
+                StandardOutput = output,
+                StandardError = error
+            }, new HostEnvironmentProcessIdentityMessageContext { ProcessId = process.Id });
+        }
+
+        /// <summary>
+        /// Listens to process information requests; the process comes from the process identity context.
+        /// </summary>
+        public Task<IReadOnlyMessageContext<HostEnvironmentProcessInfoNotificationMessage>> GetProcessInfoAsync(IReadOnlyMessageContext<HostEnvironmentGetProcessInfoRequestMessage> request)
+        {
+            Requires.NotNull(request, nameof(request));
+            var process = GetProcess(request);
+            var hasExited = process.HasExited;
+            _launchedProcesses.TryGetValue(process.Id, out var launchInfo);
+
+            return Task.FromResult(request.CloneFor(new HostEnvironmentProcessInfoNotificationMessage
+            {
+                ProcessInfo = new HostEnvironmentProcessInfo
+                {
+                    HasExited = hasExited,
+                    ExitCode = hasExited ? process.ExitCode : (int?)null,
+                    MainWindowTitle = hasExited ? null : process.MainWindowTitle,
+                    PartialLaunchInformation = launchInfo,
+                    StartTime = process.StartTime,
+                    EndTime = hasExited ? process.ExitTime : (DateTimeOffset?)null
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Listens to process termination requests: a kill, or a request to close the main window.
+        /// </summary>
+        public async Task<IReadOnlyMessageContext<HostEnvironmentProcessTerminatedNotificationMessage>> CloseProcessAsync(IReadOnlyMessageContext<HostEnvironmentTerminateProcessRequestMessage> request)
+        {
+            Requires.NotNull(request, nameof(request));
+            Requires.NotNull(request.Message, nameof(request.Message));
+            var process = GetProcess(request);
+
+            try
+            {
+                if (!process.HasExited && (request.Message.KillProcess || !process.CloseMainWindow()))
+                {
+                    if (!request.Message.KillProcess)
+                    {
+                        throw new JaldaLinCompanionPlatformUnableToTerminateProcessException($"The process {process.Id} has no main window to close.");
+                    }
+                    process.Kill();
+                }
+                await Task.Run(() => process.WaitForExit(ProcessCloseWaitMilliseconds)).ConfigureAwait(false);
+            }
+            catch (Exception ex) when (!(ex is JaldaLinCompanionPlatformUnableToTerminateProcessException))
+            {
+                throw new JaldaLinCompanionPlatformUnableToTerminateProcessException($"The process {process.Id} could not be terminated.", ex);
+            }
+
+            return request.CloneFor(new HostEnvironmentProcessTerminatedNotificationMessage());
+        }
+
+        private static Process GetProcess(IReadOnlyMessageContext request)
+        {
+            var processId = request.GetContext<HostEnvironmentProcessIdentityMessageContext>().ProcessId;
+            try
+            {
+                return Process.GetProcessById(processId);
+            }
+            catch (ArgumentException ex)
+            {
+                throw new JaldaLinCompanionHostEnvironmentInvalidProcessIdException(null, ex);
+            }
+        }
+
+        private static string QuoteArgument(string argument)
+            => argument.Length > 0 && argument.IndexOfAny(new[] { ' ', '\t', '"' }) < 0 ? argument : "\"" + argument.Replace("\"", "\\\"") + "\"";
+
+        private static string Truncate(string text, int? maxCharacters)
+            => text != null && maxCharacters.HasValue && text.Length > maxCharacters.Value ? text.Substring(0, maxCharacters.Value) : text;
 
         /// <summary>
         /// Listens to process listing requests.
@@ -152,6 +289,8 @@ namespace JaldaLin.Companion.Services
         }
 
 
+        private const int ProcessCloseWaitMilliseconds = 5000;
+        private readonly ConcurrentDictionary<int, HostEnvironmentLaunchProcessInfo> _launchedProcesses = new ConcurrentDictionary<int, HostEnvironmentLaunchProcessInfo>();
         private readonly ILogger _logger;
         #pragma warning disable S4487
         private readonly IPlatformEnvVarResolver _envVarResolver;

@@ -50,7 +50,7 @@ namespace JaldaLin.Companion.Services
 
                     break;
 
-                case LoggingEntryType.Info:
+                case LoggingEntryType.Informational:
 
                     _logger.LogInformation(request.Message.Message);
 

@@ -1,4 +1,3 @@
-using JaldaLin.Common;
 using JaldaLin.Companion.MessageHandling.EventArgs;
 using JaldaLin.Ioc;
 using JaldaLin.Services.Contracts.Companion.General.Notifications;

@@ -1,4 +1,3 @@
-using JaldaLin.Common;
 using JaldaLin.Services.Contracts.Companion.General;
 using JaldaLin.Services.Contracts.Companion.General.Contexts;
 

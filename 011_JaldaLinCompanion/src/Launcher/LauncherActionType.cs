@@ -49,6 +49,27 @@ namespace JaldaLin.Companion.Launcher
         AssertNoElevationContext,
 
         // Other
-        ExecuteDestinationActionSet
+        ExecuteDestinationActionSet,
+
+        // The names LauncherActionSetRunner uses for the same actions
+        DeregisterAllErrors = SilenceErrors,
+        ProcessActionSet = ExecuteDestinationActionSet,
+        DeleteFile = DeleteDestination,
+        DeleteFolderForce = DeleteDestinationContents,
+        CopyFile = CopySourceToDestination,
+        MoveFile = MoveSourceToDestination,
+        CreateZip = CompressSourceToDestination,
+        CreateZipFlat = CompressSourceContentsToDestination,
+        ExtractZip = ExtractSourceToDestination,
+        ValidateFileOrFolderOrAssertFail = AssertSourceExists,
+        TerminateProcessGraceful = EndDestinationProcess,
+        TerminateProcessForce = KillDestinationProcess,
+        AcquireMutex = AcquireDestinationGlobalMutex,
+        ReleaseMutex = ReleaseDestinationGlobalMutex,
+        DisplayErrorMessage = DisplayDestinationMessage,
+        ValidateFileSHA512OrAssertFail = ValidateSourceWithDestinationHash,
+        AssertNotOperatingWithElevatedPermissions = AssertNoElevationContext,
+        Dummy = NoOp,
+        FailValidationForTesting = Error,
     }
 }

@@ -240,7 +240,7 @@ namespace JaldaLin.Companion.Updater
             .AsParallel()
             .Select(fileInfo =>
             {
-                var relativePath = Path.GetRelativePath(resolvedFolderPath, fileInfo.FullName);
+                var relativePath = Uri.UnescapeDataString(new Uri(resolvedFolderPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar).MakeRelativeUri(new Uri(fileInfo.FullName)).ToString()).Replace('/', Path.DirectorySeparatorChar);
 
                 // The depth is the number of separators in the relative path, so "a.txt" is 0 and
                 // "sub/b.txt" is 1.

@@ -1,0 +1,18 @@
+// Stand-in for the Windows Script Host COM library (IWshRuntimeLibrary, "Windows Script Host
+// Object Model"), which is not available here: plain declarations of the members the companion
+// calls, so the code compiles. No object exists behind them; creating "WScript.Shell" fails here
+// as on a machine without it.
+
+namespace IWshRuntimeLibrary
+{
+    /// <summary>
+    /// The script host shell object ("WScript.Shell").
+    /// </summary>
+    internal interface IWshShell
+    {
+        /// <summary>
+        /// A new, unsaved shortcut (an <see cref="IWshShortcut"/>) for a .lnk path.
+        /// </summary>
+        object CreateShortcut(string PathLink);
+    }
+}
