@@ -27,7 +27,9 @@ namespace JaldaLin.Companion.Launcher.WinClassic
         public static int Main(string[] args)
         {
             // Configure startup hints.
+#if NETCOREAPP
             System.Windows.Forms.Application.SetHighDpiMode(HighDpiMode.PerMonitorV2);
+#endif
             // These Windows Forms settings must run before any window is created, so they stay
             // first in Main.
             System.Windows.Forms.Application.EnableVisualStyles();
@@ -72,7 +74,7 @@ namespace JaldaLin.Companion.Launcher.WinClassic
 
                     // AutoHelp is off, so a "--help" argument is not handled as a help request.
                     using var parser = new Parser(settings => settings.AutoHelp = false);
-                    var optionsInfo = parser.ParseArguments<LauncherExecuteCommandLineOptions>(args);
+                    var optionsInfo = parser.ParseArguments(args, typeof(LauncherExecuteCommandLineOptions));
                     optionsInfo.WithParsed(
                             delegate (LauncherExecuteCommandLineOptions options)
                             {

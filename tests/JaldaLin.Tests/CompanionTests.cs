@@ -189,8 +189,12 @@ namespace JaldaLin.Tests
                 var configuration = host.Resolve<IInterProcessConfiguration>();
                 using (var secondInstance = new CompanionHost(container => container.BindToInstance(configuration)))
                 {
-                    await Assert.ThrowsAsync<JaldaLinCompanionIpcServerAlreadyStartedException>(
-                        () => Task.Run(() => secondInstance.Resolve<IGlobalInterProcessMessageServer>().StartHandlingIncomingMessages(500)));
+                    // A thread of its own, as a second process would be: the first server's mutex owner may be a pool thread.
+                    Exception refusal = null;
+                    var secondStart = new System.Threading.Thread(() => refusal = Record.Exception(() => secondInstance.Resolve<IGlobalInterProcessMessageServer>().StartHandlingIncomingMessages(500)));
+                    secondStart.Start();
+                    secondStart.Join();
+                    Assert.IsType<JaldaLinCompanionIpcServerAlreadyStartedException>(refusal);
                 }
             }
         }

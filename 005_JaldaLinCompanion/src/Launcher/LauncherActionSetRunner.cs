@@ -64,6 +64,7 @@ namespace JaldaLin.Companion.Launcher
                                 Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
                                 
                             isActionSetFolderTemporary = true;
+                            FileSystemUtilities.Decompress(Path.GetFullPath(actionsFolderOrFilePath), actionSetFolder);
                         }
                         else if (Directory.Exists(actionsFolderOrFilePath))
                         {
