@@ -43,7 +43,9 @@ namespace JaldaLin.Companion.Application.WinClassic
 
             _displayErrorOnExit = true;
 
+#if NETCOREAPP
             System.Windows.Forms.Application.SetHighDpiMode(HighDpiMode.PerMonitorV2);
+#endif
             System.Windows.Forms.Application.EnableVisualStyles();
             System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
 

@@ -12,7 +12,7 @@ using System.Windows.Forms;
 
 namespace JaldaLin.Companion.Application.WinClassic.Components
 {
-    public class DesignerTestForm : Form
+    public partial class GlobalMainForm : Form
     {
         private readonly Lazy<EmbeddedResourceFactoryService> _embeddedResourceFactory;
         private readonly Lazy<SynchronizationContextSwitcher> _uiTaskDispatcher;
@@ -28,7 +28,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
         private NotifyIcon trayIcon;
         private ContextMenuStrip contextMenuStrip1;
 
-        public DesignerTestForm(
+        public GlobalMainForm(
             Lazy<IPlatformUtilities> platformUtilities,
             Lazy<IGlobalHostExtensionManagementService> extensionManagementService,
             Lazy<IPlatformEnvVarResolver> envVarResolver,

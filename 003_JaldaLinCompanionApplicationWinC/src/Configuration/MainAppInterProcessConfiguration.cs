@@ -20,7 +20,8 @@ namespace JaldaLin.Companion.Application.WinClassic.Configuration
 			// separate channels.
 			this._ipcChannelName = new
 				Lazy<string>(
-					() => $"JaldaLin_Companion_Main_App_{WindowsIdentity.GetCurrent().User.Value}",
+					// Mono has no SIDs (WindowsIdentity.User is not implemented there); the Unix uid (Token) stands in.
+					() => $"JaldaLin_Companion_Main_App_{(Environment.OSVersion.Platform == PlatformID.Unix ? WindowsIdentity.GetCurrent().Token.ToString() : WindowsIdentity.GetCurrent().User.Value)}",
 					LazyThreadSafetyMode.PublicationOnly);
 		}
 

@@ -39,6 +39,7 @@ namespace JaldaLin.Companion.MessageHandling
         private readonly object _stateChangeSync;
 
         private bool _isDisposed;
+        private FileStream? _singletonLockFile;
         private Task _msgRecvTask;
         private Task _msgDispatchTask;
 
@@ -140,6 +141,8 @@ namespace JaldaLin.Companion.MessageHandling
 
                         _singletonIpcServerMutex.Value.Dispose();
                     }
+
+                    _singletonLockFile?.Dispose();
 
                     _disposeCancellationTokenSource.Dispose();
                 }
@@ -392,6 +395,13 @@ namespace JaldaLin.Companion.MessageHandling
 
             try
             {
+                // Mono's named mutexes reach no other process; there a file lock stands for the
+                // mutex towards other instances.
+                if (hasCreatedNew && Environment.OSVersion.Platform == PlatformID.Unix && !TryLockSingletonFile(singletonMutexName))
+                {
+                    throw new Exceptions.InterProcessCommunication.JaldaLinCompanionIpcServerAlreadyStartedException();
+                }
+
                 if (!hasCreatedNew)
                 {
                     // Waits up to the server timeout for a previous owner to release it. A false
@@ -443,6 +453,27 @@ namespace JaldaLin.Companion.MessageHandling
                 throw;
             }
             return result;
+        }
+
+        /// <summary>
+        /// Locks a file named after the mutex in the temp folder until disposal or process exit;
+        /// false when another process holds the lock.
+        /// </summary>
+        private bool TryLockSingletonFile(string singletonMutexName)
+        {
+            var lockFile = new FileStream(Path.Combine(Path.GetTempPath(), singletonMutexName), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+
+            try
+            {
+                lockFile.Lock(0, 1);
+                _singletonLockFile = lockFile;
+                return true;
+            }
+            catch (IOException)
+            {
+                lockFile.Dispose();
+                return false;
+            }
         }
     }
 }

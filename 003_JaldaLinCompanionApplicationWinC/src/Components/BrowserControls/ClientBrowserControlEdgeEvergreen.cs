@@ -80,7 +80,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Components.BrowserControls
             _log.LogInformation("Initializing Edge Evergreen browser...");
             _webControl?.Dispose();
             _webControl = new WebView2();
-            _webControl.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)_webControl).BeginInit();
 
             // The version is part of the user data folder path, so each runtime version gets its
             // own profile folder.
@@ -114,7 +114,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Components.BrowserControls
             _webControl.Source = new Uri("about:blank");
             
             parentControl.Controls.Add(_webControl);
-            _webControl.EndInit();
+            ((System.ComponentModel.ISupportInitialize)_webControl).EndInit();
             _log.LogInformation($"Edge Evergreen browser '{webViewVersion}' initialized.");
         }
 

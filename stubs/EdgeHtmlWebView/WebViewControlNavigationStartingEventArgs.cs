@@ -1,0 +1,22 @@
+// Stand-in for the EdgeHtml WebView control of the Windows Community Toolkit
+// (Microsoft.Toolkit.Forms.UI.Controls.WebView), which is not available here: only the members the
+// main app calls. It renders nothing; it fetches the page over HTTP and runs its inline scripts
+// with Jint (see WebView.cs).
+
+using System;
+
+namespace Microsoft.Toolkit.Win32.UI.Controls.Interop.WinRT
+{
+    /// <summary>
+    /// Raised before the control starts a navigation.
+    /// </summary>
+    public sealed class WebViewControlNavigationStartingEventArgs : EventArgs
+    {
+        internal WebViewControlNavigationStartingEventArgs(Uri uri)
+        {
+            Uri = uri;
+        }
+
+        public Uri Uri { get; }
+    }
+}
