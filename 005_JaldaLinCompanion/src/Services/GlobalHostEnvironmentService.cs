@@ -111,7 +111,7 @@ namespace JaldaLin.Companion.Services
 
         /// <summary>
         /// Listens to process launch requests: starts the process, watches it for up to
-        /// MaxMonitoringMilliseconds (no limit when null), captures the redirected output and applies
+        /// MaxMonitoringMilliseconds (not at all when null), captures the redirected output and applies
         /// the launch's success rules. The process id goes back in a process identity context.
         /// </summary>
         public async Task<IReadOnlyMessageContext<HostEnvironmentProcessLaunchedNotificationMessage>> LaunchProcessAsync(IReadOnlyMessageContext<HostEnvironmentLaunchProcessRequestMessage> request)
@@ -147,7 +147,7 @@ namespace JaldaLin.Companion.Services
             _launchedProcesses[process.Id] = launchInfo;
             var standardOutput = launchInfo.RedirectStandardOutput ? process.StandardOutput.ReadToEndAsync() : Task.FromResult<string>(null);
             var standardError = launchInfo.RedirectStandardError ? process.StandardError.ReadToEndAsync() : Task.FromResult<string>(null);
-            var hasExited = await Task.Run(() => process.WaitForExit(launchInfo.MaxMonitoringMilliseconds ?? -1)).ConfigureAwait(false);
+            var hasExited = await Task.Run(() => process.WaitForExit(launchInfo.MaxMonitoringMilliseconds ?? 0)).ConfigureAwait(false);
 
             if (!hasExited && launchInfo.FailIfNotExitedAfterMaxMonitoring)
             {
