@@ -27,6 +27,7 @@ namespace JaldaLin.Tests
     /// running) run through Program's verb functions on a container built as Program.Main builds it,
     /// so no box waits for a click. Needs a display (xvfb-run).
     /// </summary>
+    [Collection("Main app")]
     public class MainAppTests : IDisposable
     {
         private static readonly Type Program = typeof(WinClassicApplicationBindings).Assembly.GetType("JaldaLin.Companion.Application.WinClassic.Program", true);
@@ -37,7 +38,7 @@ namespace JaldaLin.Tests
         /// <summary>
         /// The program beside the tests (Assembly.Location may be xunit's shadow copy).
         /// </summary>
-        private static string MainAppPath => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JaldaLin.Companion.Application.WinClassic.exe");
+        internal static string MainAppPath => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JaldaLin.Companion.Application.WinClassic.exe");
 
         /// <summary>
         /// Where Mono keeps HKCU\Software\Classes\JaldaLin.Companion.OfflineConfiguration\shell\open\command.
@@ -116,7 +117,7 @@ namespace JaldaLin.Tests
             try
             {
                 using (var ioc = new AutofacApplicationComponentContainer())
-                using (var scope = BuildAsProgramDoes(ioc, out _))
+                using (var scope = BuildAsProgramDoes(ioc, _root, out _))
                 using (var clientScope = scope.CreateUnitOfWork())
                 {
                     var browserControlType = Program.Assembly.GetType("JaldaLin.Companion.Application.WinClassic.Components.ClientBrowserControl", true);
@@ -143,7 +144,7 @@ namespace JaldaLin.Tests
                 using (var ioc = new AutofacApplicationComponentContainer())
                 {
                     ioc.BindToInstance(options);
-                    using (var scope = BuildAsProgramDoes(ioc, out var logger))
+                    using (var scope = BuildAsProgramDoes(ioc, _root, out var logger))
                         return (ExitCode)Program.GetMethod(verbFunction, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { scope, logger });
                 }
             });
@@ -151,10 +152,10 @@ namespace JaldaLin.Tests
             return verb.Result;
         }
 
-        private IUnitOfWorkScope BuildAsProgramDoes(AutofacApplicationComponentContainer ioc, out ILogger logger)
+        internal static IUnitOfWorkScope BuildAsProgramDoes(AutofacApplicationComponentContainer ioc, string root, out ILogger logger)
         {
             IUnitOfWorkScope scope = null;
-            var diskLayout = new TestDiskLayout(_root);
+            var diskLayout = new TestDiskLayout(root);
             logger = MainAppLogger.CreateAndRegister(ioc, diskLayout).CreateLogger("main");
             Program.GetMethod("RegisterHostServices", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { ioc, diskLayout, (Func<IUnitOfWorkScope>)(() => scope) });
             CommonCompanionBindings.Register(ioc);
