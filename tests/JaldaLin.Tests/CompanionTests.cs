@@ -126,12 +126,6 @@ namespace JaldaLin.Tests
             Messages.Add(messageContext);
             return Task.CompletedTask;
         }
-
-        public NotificationMessage Next()
-        {
-            Assert.True(Messages.TryTake(out var message, TimeSpan.FromSeconds(20)), "no message was published");
-            return (NotificationMessage)message.Message;
-        }
     }
 
     public class CompanionTests
@@ -140,30 +134,24 @@ namespace JaldaLin.Tests
         {
         }
 
-        private static async Task<NotificationMessage> DispatchAsync(CompanionHost host, RequestMessage request, params MessageContext[] contexts)
-        {
-            await host.Resolve<IGlobalMessageDispatcher>().ProcessMessageAsync(request.CreateContext(contexts.Concat(new[] { new ClientIdMessageContext { ClientId = "client1" } }).ToArray()));
-            return host.Published.Next();
-        }
-
         [Fact]
         public async Task TheDispatcherRoutesEachRequestToItsServiceAndAnswersTheRestWithAnError()
         {
             using (var host = new CompanionHost())
             {
-                await host.Resolve<IGlobalMessageDispatcher>().RegisterClientAsync("client1");
+                var dispatcher = host.Resolve<IGlobalMessageDispatcher>();
+                await dispatcher.RegisterClientAsync("client1");
+                var page = new PageInbox(dispatcher, host.Published.Messages);
 
                 var key = new ConfigurationKeyMessageContext { ConfigurationKey = "k1" };
-                Assert.IsType<ConfigurationKeySetNotificationMessage>(await DispatchAsync(host, new ConfigurationSetKeyRequestMessage { Data = new ClientConfigurationEntryData { Value = "v1" } }, key));
-                var resolved = await DispatchAsync(host, new ConfigurationResolveKeyRequestMessage(), key);
-                Assert.Equal("v1", Assert.IsType<ConfigurationKeyResolvedNotificationMessage>(resolved).Data.Value);
+                await page.SendAsync<ConfigurationKeySetNotificationMessage>(new ConfigurationSetKeyRequestMessage { Data = new ClientConfigurationEntryData { Value = "v1" } }, key);
+                Assert.Equal("v1", (await page.SendAsync<ConfigurationKeyResolvedNotificationMessage>(new ConfigurationResolveKeyRequestMessage(), key)).Data.Value);
 
                 Environment.SetEnvironmentVariable("JL_TEST_VALUE", "42");
-                var variable = await DispatchAsync(host, new HostEnvironmentResolveEnvironmentVariableRequestMessage { VariableName = "%JL_TEST_VALUE%" });
-                Assert.Equal("42", Assert.IsType<HostEnvironmentVariableResolvedNotificationMessage>(variable).VariableValue);
+                Assert.Equal("42", (await page.SendAsync<HostEnvironmentVariableResolvedNotificationMessage>(new HostEnvironmentResolveEnvironmentVariableRequestMessage { VariableName = "%JL_TEST_VALUE%" })).VariableValue);
 
-                Assert.IsType<ErrorNotificationMessage>(await DispatchAsync(host, new UnknownRequestMessage()));
-                Assert.IsType<ErrorNotificationMessage>(await DispatchAsync(host, new HostEnvironmentResolveEnvironmentVariableRequestMessage()));
+                await page.SendAsync<ErrorNotificationMessage>(new UnknownRequestMessage());
+                await page.SendAsync<ErrorNotificationMessage>(new HostEnvironmentResolveEnvironmentVariableRequestMessage());
             }
         }
 
