@@ -124,7 +124,7 @@ namespace JaldaLin.Companion.Services
 
             var startInfo = new ProcessStartInfo(_envVarResolver.ResolveString(launchInfo.FileName))
             {
-                Arguments = string.Join(" ", (launchInfo.Arguments ?? Array.Empty<string>()).Select(QuoteArgument)),
+                Arguments = WinClassicPlatformUtilities.JoinArguments(launchInfo.Arguments),
                 CreateNoWindow = launchInfo.CreateNoWindow,
                 UseShellExecute = launchInfo.UseShellExecute,
                 RedirectStandardOutput = launchInfo.RedirectStandardOutput,
@@ -242,9 +242,6 @@ namespace JaldaLin.Companion.Services
                 throw new JaldaLinCompanionHostEnvironmentInvalidProcessIdException(null, ex);
             }
         }
-
-        private static string QuoteArgument(string argument)
-            => argument.Length > 0 && argument.IndexOfAny(new[] { ' ', '\t', '"' }) < 0 ? argument : "\"" + argument.Replace("\"", "\\\"") + "\"";
 
         private static string Truncate(string text, int? maxCharacters)
             => text != null && maxCharacters.HasValue && text.Length > maxCharacters.Value ? text.Substring(0, maxCharacters.Value) : text;

@@ -401,7 +401,7 @@ namespace JaldaLin.Companion.Platform
         /// Quotes each argument by the rules the Windows C runtime uses to split a command line, so
         /// the child sees the same strings.
         /// </summary>
-        private static string JoinArguments(string[] arguments)
+        internal static string JoinArguments(string[] arguments)
         {
             if (arguments == null || arguments.Length == 0)
                 return string.Empty;
