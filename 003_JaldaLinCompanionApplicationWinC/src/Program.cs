@@ -13,6 +13,7 @@ using JaldaLin.Services.Contracts.Companion.Configuration.Requests;
 using JaldaLin.Validations;
 using Microsoft.Extensions.Logging;
 using System;
+using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -30,6 +31,12 @@ namespace JaldaLin.Companion.Application.WinClassic
         /// turns it off, because that path reports through its own form.
         /// </summary>
         private static bool _displayErrorOnExit;
+
+        /// <summary>
+        /// Set by the start verb when its window closed on a page's exit request that asked for a
+        /// restart.
+        /// </summary>
+        private static bool _restartOnExit;
 
         /// <summary>
         /// WinForms and the browser controls need a single-threaded apartment; the startup log
@@ -124,6 +131,15 @@ namespace JaldaLin.Companion.Application.WinClassic
 
                                     using (processingScope)
                                         exitCode = ProcessRegularLaunch(processingScope, startupLogger);
+
+                                    // Only once the scope has released the IPC server and the
+                                    // instance lock, so the new instance is not refused as a
+                                    // second one. It starts as the file association starts it.
+                                    if (_restartOnExit)
+                                    {
+                                        startupLogger.LogInformation("The application is starting again.");
+                                        Process.Start(diskLayoutConfiguration.MainApplicationCurrentVersionFilePath, "start");
+                                    }
                                 });
                             }
                         }
@@ -195,6 +211,7 @@ namespace JaldaLin.Companion.Application.WinClassic
 
             System.Windows.Forms.Application.Run(mainForm);
 
+            _restartOnExit = mainForm.RestartRequested;
             // The form decides the exit code when the message loop ends.
             return mainForm.ExitCode;
         }

@@ -231,12 +231,42 @@ namespace JaldaLin.Tests
         [Fact]
         public void TheMainAppLoadsItsClientsPageWhichLogsTheHandshakeReply()
         {
+            RunMainAppWithClientPage("index.html", (mainApp, replies) =>
+            {
+                Assert.True(replies.TryTake(out var reply, TimeSpan.FromSeconds(60)), "The page logged no host message.");
+                Assert.StartsWith("host message HandshakeNotificationMessage: {\"message\":{\"$type\":\"HandshakeNotificationMessage\",\"clientId\":\"client1\"", reply);
+            });
+        }
+
+        [Fact]
+        public void AnExitRequestWithRestartStartsTheMainAppAgainWhichLoadsTheClientsPageAgain()
+        {
+            // restart.html asks for the restart on its first load and sends the handshake on its second.
+            RunMainAppWithClientPage("restart.html", (mainApp, replies) =>
+            {
+                Assert.True(mainApp.WaitForExit(60000), "The main app did not exit.");
+                Assert.Equal(0, mainApp.ExitCode);
+                // The restarted main app writes to the same standard output.
+                string reply;
+                do
+                    Assert.True(replies.TryTake(out reply, TimeSpan.FromSeconds(60)), "The restarted main app's page logged no handshake reply.");
+                while (!reply.StartsWith("host message HandshakeNotificationMessage: ", StringComparison.Ordinal));
+            });
+        }
+
+        /// <summary>
+        /// The README's steps: the server stand-in, the client seeded with one of its pages, then the main app's start
+        /// verb with HOME in a temporary folder. The check gets the main app and the host messages the page logged.
+        /// Afterwards every process with that HOME (a restarted main app too) is killed.
+        /// </summary>
+        private void RunMainAppWithClientPage(string page, Action<Process, BlockingCollection<string>> check)
+        {
             var home = Path.Combine(_root, "home");
             Directory.CreateDirectory(home);
             using (var server = new ServerStandIn())
             {
                 var seed = StartChild("csharp", "-r:System.Security", home, redirectInput: true);
-                seed.StandardInput.WriteLine(SeedSettings.Replace("{uri}", server.Url + "index.html"));
+                seed.StandardInput.WriteLine(SeedSettings.Replace("{uri}", server.Url + page));
                 seed.StandardInput.Close();
                 Assert.True(seed.WaitForExit(60000), "csharp did not exit.");
                 Assert.True(File.Exists(Path.Combine(home, ".local", "share", "NorthwindLabs", "JaldaLinCompanion", "Data", "settings.cfg")), "csharp did not write settings.cfg.");
@@ -247,15 +277,28 @@ namespace JaldaLin.Tests
                 {
                     mainApp.OutputDataReceived += (sender, line) => { if (line.Data?.StartsWith("host message ") == true) replies.Add(line.Data); };
                     mainApp.BeginOutputReadLine();
-                    Assert.True(replies.TryTake(out var reply, TimeSpan.FromSeconds(60)), "The page logged no host message.");
-                    Assert.StartsWith("host message HandshakeNotificationMessage: {\"message\":{\"$type\":\"HandshakeNotificationMessage\",\"clientId\":\"client1\"", reply);
+                    check(mainApp, replies);
                 }
                 finally
                 {
-                    if (!mainApp.HasExited)
-                        mainApp.Kill();
-                    mainApp.WaitForExit(10000);
+                    foreach (var process in Process.GetProcesses().Where(process => HasHome(process, home)))
+                    {
+                        process.Kill();
+                        process.WaitForExit(10000);
+                    }
                 }
+            }
+        }
+
+        private static bool HasHome(Process process, string home)
+        {
+            try
+            {
+                return File.ReadAllText($"/proc/{process.Id}/environ").Split('\0').Contains("HOME=" + home);
+            }
+            catch (Exception)
+            {
+                return false; // exited, or another user's
             }
         }
 

@@ -32,6 +32,11 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
         public ExitCode ExitCode { get; private set; } = ExitCode.NoError;
 
         /// <summary>
+        /// Set by a page's exit request that asks for the program to start again once it has closed.
+        /// </summary>
+        public bool RestartRequested { get; private set; }
+
+        /// <summary>
         /// The icon GlobalHostNotificationService shows its toasts on.
         /// </summary>
         internal NotifyIcon TrayIcon => trayIcon;
@@ -97,13 +102,15 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
 
         /// <summary>
         /// The page's exit request. The form closes once the reply has been posted to the page (at most
-        /// 5 s later), so the page learns that the application is exiting.
+        /// 5 s later), so the page learns that the application is exiting; with RestartRequested, Program
+        /// starts it again once it has closed.
         /// </summary>
         public Task<IReadOnlyMessageContext<HostUiApplicationExitingNotificationMessage>> ExitApplicationAsync(IReadOnlyMessageContext<HostUiExitApplicationRequestMessage> request)
         {
             Requires.NotNull(request, nameof(request));
 
             _logger.LogInformation("A client has requested the application to exit.");
+            RestartRequested = request.Message.RestartRequested;
             var replyPosted = request.HasContext<ProcessingStageMessageContext>()
                 ? request.GetContext<ProcessingStageMessageContext>().DispatchedToBrowserTaskSource.Task
                 : Task.CompletedTask;
