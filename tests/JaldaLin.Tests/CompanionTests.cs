@@ -169,6 +169,11 @@ namespace JaldaLin.Tests
                 };
                 dispatcher.MessageProcessing += onProcessing;
                 host.Resolve<IGlobalInterProcessMessageServer>().StartHandlingIncomingMessages(2000);
+                // A first client that leaves before sending its message does not stop the server.
+                using (var leavingClient = new System.IO.Pipes.NamedPipeClientStream(".", host.Resolve<IInterProcessConfiguration>().InterProcessCommunicationChannelName))
+                    leavingClient.Connect(20000);
+                // Under Mono a client that comes while the server drops the last one is lost with it.
+                await Task.Delay(1000);
 
                 await host.Resolve<IGlobalInterProcessMessageClient>().SendMessageAsync(new ConfigurationListClientsRequestMessage().CreateContext());
                 Assert.IsType<ConfigurationListClientsRequestMessage>(await received.Task.TimeoutAfter(20000));

@@ -218,6 +218,9 @@ namespace JaldaLin.Companion.MessageHandling
 
                     attemptStopwatch.Stop();
 
+                    // The pipe is bound, so later failures are per-client and not fatal.
+                    firstAttempt = false;
+
                     // Disposal cancels the wait. The OperationCanceledException reaches the catch
                     // with _isDisposed set, so it is not logged and the loop exits.
                     await pipeStream!.WaitForConnectionAsync(_disposeCancellationTokenSource.Token)
@@ -273,8 +276,8 @@ namespace JaldaLin.Companion.MessageHandling
                             "The IPC server has failed." +
                             (firstAttempt ? string.Empty : " A new instance will be started."));
 
-                        // The first iteration covers binding the pipe and also reading the first
-                        // client's message. A failure in either faults the receive task.
+                        // Only a failure to bind the pipe in the first iteration faults the
+                        // receive task.
                         if (firstAttempt)
                         {
                             //
