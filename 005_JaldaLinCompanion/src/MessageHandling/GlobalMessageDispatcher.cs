@@ -435,11 +435,11 @@ namespace JaldaLin.Companion.MessageHandling
                     $"The global message dispatcher failed to publish message {messageContext}.");
                 if (e is OperationCanceledException)
                 {
-                    requestProcessingStageContext?.DispatchedToHostTaskSource.TrySetCanceled();
+                    requestProcessingStageContext?.DispatchedToBrowserTaskSource.TrySetCanceled();
                 }
                 else
                 {
-                    requestProcessingStageContext?.DispatchedToHostTaskSource.TrySetException(e);
+                    requestProcessingStageContext?.DispatchedToBrowserTaskSource.TrySetException(e);
                 }
                 // The stage sources are signaled before rethrowing, so waiters are released even
                 // though the caller sees the exception.
