@@ -277,9 +277,9 @@ namespace JaldaLin.Companion.Services
 
         private ClientConfigurationData ReadConfiguration()
         {
-            // A missing file, a file that fails to read or parse, or one that deserializes to null
-            // is replaced on disk with empty defaults, so any read can overwrite the file and lose
-            // its earlier contents.
+            // A missing file, a file that fails to parse, or one that deserializes to null is
+            // replaced on disk with empty defaults. A file that fails to read is left as it is and
+            // the error is rethrown.
             if (File.Exists(_configFilePath.Value))
             {
                 try
@@ -304,6 +304,10 @@ namespace JaldaLin.Companion.Services
                 catch (Exception e)
                 {
                     _logger.LogError(e, "Failed to read the client configuration file.");
+                    if (e is IOException)
+                    {
+                        throw;
+                    }
                 }
             }
 
