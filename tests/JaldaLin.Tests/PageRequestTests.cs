@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -108,6 +109,36 @@ namespace JaldaLin.Tests
                     new FileSystemPathMessageContext { Path = folder }, new FileSystemFolderContentsMessageContext { CorrelationId = "list1" });
                 Assert.Equal(1, listed.FileCount);
                 Assert.Equal(Path.Combine(folder, "a.txt"), page.Next<FileSystemFolderContentsListedEntryDiscoveredNotificationMessage>().Path);
+            }
+        }
+
+        [Fact]
+        public async Task AFolderCompressedFromItsPathWithATrailingSeparatorAndAnArchiveWithAFolderEntryUncompress()
+        {
+            using (var host = new CompanionHost())
+            {
+                var page = await RegisterClientAsync(host);
+                Directory.CreateDirectory(Path.Combine(host.Root, "src", "sub"));
+                File.WriteAllText(Path.Combine(host.Root, "src", "sub", "b.txt"), "beta");
+                await CreateFileAsync(page, Path.Combine(host.Root, "src.zip"), "src");
+                await page.SendAsync<FileSystemFolderCompressedNotificationMessage>(new FileSystemCompressFolderRequestMessage { DestinationFileLockId = "src" },
+                    new FileSystemPathMessageContext { Path = Path.Combine(host.Root, "src") + Path.DirectorySeparatorChar });
+
+                // As archivers write them, with an entry for the folder.
+                var archiveBytes = new MemoryStream();
+                using (var archive = new ZipArchive(archiveBytes, ZipArchiveMode.Create, true))
+                {
+                    archive.CreateEntry("docs/");
+                    using (var writer = new StreamWriter(archive.CreateEntry("docs/c.txt").Open()))
+                        writer.Write("gamma");
+                }
+                await CreateFileAsync(page, Path.Combine(host.Root, "docs.zip"), "docs");
+                await page.SendAsync<FileSystemFileContentsWrittenNotificationMessage>(new FileSystemWriteFileContentsRequestMessage { Position = 0, Base64EncodedContents = Convert.ToBase64String(archiveBytes.ToArray()) }, Lock("docs"));
+
+                foreach (var lockId in new[] { "src", "docs" })
+                    await page.SendAsync<FileSystemFileUncompressedNotificationMessage>(new FileSystemUncompressFileRequestMessage { DestinationFolderPath = Path.Combine(host.Root, "dst") }, Lock(lockId));
+                Assert.Equal("beta", File.ReadAllText(Path.Combine(host.Root, "dst", "sub", "b.txt")));
+                Assert.Equal("gamma", File.ReadAllText(Path.Combine(host.Root, "dst", "docs", "c.txt")));
             }
         }
 

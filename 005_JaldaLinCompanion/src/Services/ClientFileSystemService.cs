@@ -789,7 +789,7 @@ namespace JaldaLin.Companion.Services
                 destinationFileStream.SetLength(0);
 
                 DirectoryInfo rootDirectory = new DirectoryInfo(sourceFolderPath);
-                int sourceFolderPathLength = rootDirectory.FullName.Length + 1;
+                int sourceFolderPathLength = rootDirectory.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length + 1;
                 Queue<DirectoryInfo> directoriesLeftToCompress = new Queue<DirectoryInfo>();
                 directoriesLeftToCompress.Enqueue(rootDirectory);
 
@@ -870,6 +870,12 @@ namespace JaldaLin.Companion.Services
                             if (!destinationEntryPath.StartsWith(destinationFolderPrefix, StringComparison.Ordinal))
                             {
                                 throw new IOException($"The archive entry '{entry.FullName}' resolves to a location outside of the destination folder '{destinationFolderPath}'.");
+                            }
+
+                            if (string.IsNullOrEmpty(entry.Name))
+                            {
+                                FileSystemUtilities.CreateFolder(destinationEntryPath);
+                                continue;
                             }
 
                             FileSystemUtilities.CreateFolderFromFileName(destinationEntryPath);
