@@ -311,6 +311,7 @@ namespace JaldaLin.Companion.Services
 			catch (Exception exception)
 			{
 				_logger.LogError(exception, $"Failed to read the global configuration file. The file will be cleared and re-created.");
+				result = null;
 			}
 
 			// Parse failures leave result null, and the file is then overwritten with an empty
