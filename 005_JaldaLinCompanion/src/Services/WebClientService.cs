@@ -86,7 +86,12 @@ namespace JaldaLin.Companion.Services
                         ServiceConfiguration = request.Message.ServiceConfiguration,
                     });
 
-                    _activeWebApiClient?.Dispose();
+                    var previousWebApiClient = _activeWebApiClient;
+                    var runningWebCallTasks = _registeredWebCalls.Values
+                        .Where(webCall => webCall.WebCallTask != null)
+                        .Select(webCall => webCall.WebCallTask)
+                        .ToArray();
+                    Task.WhenAll(runningWebCallTasks).ContinueWith(_ => previousWebApiClient?.Dispose());
                     _activeWebApiClient = null;
 
                     return response;
