@@ -318,12 +318,11 @@ namespace JaldaLin.Companion.Util.InterOp
 				IShellDispatch4	pShell			= shellDispatch;
 				Folder		srcFolder		= null;
 
-				// Only a COMException counts as unavailable; a null folder from NameSpace still
-				// returns true.
+				// A COMException or a null folder from NameSpace counts as unavailable.
 				try
 				{
 					srcFolder = pShell.NameSpace(shellParentName);
-					return true;
+					return srcFolder != null;
 				}
 				catch (COMException)
 				{
@@ -376,7 +375,7 @@ namespace JaldaLin.Companion.Util.InterOp
 										{
 											targetLinkItem = ((Shell32.IShellLinkDual2)folderLinkItem).Target;
 
-											memberItems.Add(new ShellItem(item.Name, item.Path, targetLinkItem.Path));
+											memberItems.Add(new ShellItem(item.Name, item.Path, targetLinkItem?.Path));
 										}
 										finally
 										{
