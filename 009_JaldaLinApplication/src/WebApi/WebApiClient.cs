@@ -99,7 +99,7 @@ namespace JaldaLin.Application.WebApi
                 _httpMessageHandlerIsOwned = false;
             }
             
-            _httpClient = new HttpClient(_httpMessageHandler);
+            _httpClient = new HttpClient(_httpMessageHandler, _httpMessageHandlerIsOwned);
             _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("text/plain", 0.8));
             _httpClient.DefaultRequestHeaders.AcceptCharset.Add(new StringWithQualityHeaderValue("UTF-8"));
@@ -232,6 +232,7 @@ namespace JaldaLin.Application.WebApi
                     {
                         long? fileStreamPosition = null;
                         Uri absoluteUri = GetAbsoluteUri<TRequestEntity>(requestOptions);
+                        var visitedUris = new HashSet<Uri> { absoluteUri };
 
                         do
                         {
@@ -322,7 +323,7 @@ namespace JaldaLin.Application.WebApi
 
                                 if (rawResponseStatusCode >= HttpStatusCode.MovedPermanently && rawResponseStatusCode <= HttpStatusCode.TemporaryRedirect)
                                 {
-                                    if (httpResponse?.Headers.Location != null)
+                                    if (httpResponse?.Headers.Location != null && visitedUris.Add(httpResponse.Headers.Location))
                                     {
                                         _configuration.Logger?.LogInformation($"Redirection received (http status code: {rawResponseStatusCode}) to '{httpResponse.Headers.Location}' when making a request for '{absoluteUri}'");
                                         absoluteUri = httpResponse.Headers.Location;
