@@ -14,10 +14,10 @@ namespace JaldaLin.Extensions
     {
         private static readonly char[] _camelCaseSplitChars = new[] { '.', '\'', '"' };
         /// <summary>
-        /// Group 2 holds the "s" or the end of the word after a final non-vowel or "qu";
+        /// Group 2 holds the "s" that ends the word, after any other character;
         /// PluralizeInEnglish reads it to pick between "es" and "s".
         /// </summary>
-        private static readonly Regex _englishPluralizeRegex = new Regex("([^aeiouy]|qu)($|s)", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+        private static readonly Regex _englishPluralizeRegex = new Regex("(.)(s)$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
         /// <summary>
         /// Captures each uppercase letter so a space can be put in front of it.
         /// </summary>
