@@ -115,11 +115,15 @@ namespace JaldaLin.Extensions
             }
             else
             {
-                if (!uri.OriginalString.EndsWith("/", StringComparison.CurrentCulture))
+                var original = uri.OriginalString;
+                var pathEnd = original.IndexOfAny(new[] { '?', '#' });
+                var path = pathEnd < 0 ? original : original.Substring(0, pathEnd);
+                var rest = pathEnd < 0 ? string.Empty : original.Substring(pathEnd);
+                if (!path.EndsWith("/", StringComparison.CurrentCulture))
                 {
-                    // A relative URI has no AbsolutePath, so the slash is added to its original
-                    // text.
-                    return new Uri(uri.OriginalString + "/", UriKind.Relative);
+                    // A relative URI has no AbsolutePath, so the slash is added to the path part
+                    // of its original text.
+                    return new Uri(path + "/" + rest, UriKind.Relative);
                 }
             }
 
