@@ -53,7 +53,15 @@ namespace JaldaLin.Extensions
             var openFlags = OpenFlags.OpenExistingOnly;
             foreach (var location in _validStoreLocations) {
                 using (var store = new X509Store(storeName, location)) {
-                    store.Open(openFlags);
+                    try
+                    {
+                        store.Open(openFlags);
+                    }
+                    catch (System.Security.Cryptography.CryptographicException)
+                    {
+                        // The store does not exist in this location; search the next one.
+                        continue;
+                    }
                     // validOnly is false so expired or untrusted certificates are still found; the
                     // newest NotBefore comes first.
                     var orderedCerts = store.Certificates.Find(X509FindType.FindByThumbprint, certThumbprint, validOnly: false)
