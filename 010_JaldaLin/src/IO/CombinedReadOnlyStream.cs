@@ -96,8 +96,8 @@ namespace JaldaLin.IO
         /// <exception cref="T:System.ObjectDisposedException">Methods were called after the stream was closed. </exception>
         public override int Read(byte[] buffer, int offset, int count)
         {
-            // Fills the buffer across stream boundaries: when one stream returns fewer bytes than
-            // asked, reading goes on with the next stream at the advanced offset. Example: count 8
+            // Fills the buffer across stream boundaries: when one stream reaches its end (returns 0
+            // bytes), reading goes on with the next stream at the advanced offset. Example: count 8
             // over streams holding 3 and 10 bytes reads 3 from the first and 5 from the second.
             // Returns 0 when every stream is exhausted, and at once when count is 0. Buffer
             // arguments are checked only by the inner streams.
@@ -105,12 +105,16 @@ namespace JaldaLin.IO
 
             for (int index = _currentStreamIndex;
                 index < _streams.Length && count > 0;
-                index++)
+                )
             {
                 var stream = _streams[index];
                 // Record the stream being read so that Position and Flush refer to it.
                 _currentStreamIndex = index;
                 int streamBytesRead = stream.Read(buffer, offset, count);
+                if (streamBytesRead == 0)
+                {
+                    index++;
+                }
                 offset += streamBytesRead;
                 count -= streamBytesRead;
                 bytesRead += streamBytesRead;
