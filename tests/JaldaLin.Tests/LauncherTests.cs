@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
 using System.Threading.Tasks;
 using JaldaLin.Application.Ioc;
@@ -67,8 +68,15 @@ namespace JaldaLin.Tests
                 var setFolder = SaveCopySet(host, copied);
                 var package = Path.Combine(host.Root, "set.zip");
                 FileSystemUtilities.Compress(setFolder, package);
+                // As archivers make them: from the folder's path with its trailing separator, with a folder entry.
+                var toolPackage = Path.Combine(host.Root, "tool-set.zip");
+                FileSystemUtilities.Compress(setFolder + Path.DirectorySeparatorChar, toolPackage);
+                using (var archive = new ZipArchive(File.Open(toolPackage, FileMode.Open), ZipArchiveMode.Update))
+                {
+                    archive.CreateEntry("docs/");
+                }
 
-                foreach (var actionSetPath in new[] { setFolder, package })
+                foreach (var actionSetPath in new[] { setFolder, package, toolPackage })
                 {
                     var result = await host.Resolve<ILauncherActionSetRunner>().ProcessActionSetAsync(actionSetPath);
                     Assert.True(result.IsSuccessful, string.Join(Environment.NewLine, Array.ConvertAll(result.ActionResults, r => r.ErrorDetails)));

@@ -157,6 +157,9 @@ namespace JaldaLin.Tests
                 Assert.Equal(folder, set.FileWatcherConfiguration.MonitoredPath);
                 await page.SendAsync<FileWatcherStartedNotificationMessage>(new FileWatcherStartRequestMessage(), watcher);
                 Assert.Equal(Path.Combine(folder, "arrived.txt"), page.Next<FileWatcherFileAvailableNotificationMessage>().FilePath);
+                // Once reported, a file is not reported again when the next one arrives.
+                File.WriteAllText(Path.Combine(folder, "next.txt"), "x");
+                Assert.Equal(Path.Combine(folder, "next.txt"), page.Next<FileWatcherFileAvailableNotificationMessage>().FilePath);
                 await page.SendAsync<FileWatcherStoppedNotificationMessage>(new FileWatcherStopRequestMessage(), watcher);
             }
         }

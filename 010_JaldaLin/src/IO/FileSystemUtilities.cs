@@ -544,13 +544,14 @@ namespace JaldaLin.IO
             // during the walk.
             var destinationArchiveFileName = Path.GetFullPath(destinationFileName);
             var rootFolder = new DirectoryInfo(sourceFolder);
+            var rootFolderPathLength = rootFolder.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length;
             // For the source "C:\data\docs" (12 characters, name "docs" of 4),
             // IncludeSourceDirectoryAsRootName gives the index 12 - 4 = 8, and
             // "C:\data\docs\a.txt" becomes the entry "docs/a.txt". Otherwise the index is 12 + 1 =
             // 13, which also skips the separator, and the entry is "a.txt".
             var relativePathStartIndex = compressOptions.HasFlag(CompressOptions.IncludeSourceDirectoryAsRootName)
-                ? (rootFolder.FullName.Length - rootFolder.Name.Length)
-                : (rootFolder.FullName.Length + 1);
+                ? (rootFolderPathLength - rootFolder.Name.Length)
+                : (rootFolderPathLength + 1);
 
             // Folders are walked breadth-first with a queue rather than by recursion, so a deep
             // tree does not grow the call stack.
@@ -651,6 +652,12 @@ namespace JaldaLin.IO
                         {
                             throw new IOException("The archive entry '" + entry.FullName +
                                                   "' points outside of the destination folder");
+                        }
+
+                        if (string.IsNullOrEmpty(entry.Name))
+                        {
+                            CreateFolder(filePath);
+                            continue;
                         }
 
                         // An entry can name nested folders that were never listed as separate
@@ -1294,9 +1301,12 @@ namespace JaldaLin.IO
                         }
 
                         // Update the dictionary of results to get the final result resulting from this active operation
-                        discoveredFilteredFiles =
-                            folderMonitorLastDiscoveredFilteredFiles.ToDictionary(fileId => fileId,
-                                fileId => fileId);
+                        if (newFolderMonitorChangesDetectedTaskRequired)
+                        {
+                            discoveredFilteredFiles =
+                                folderMonitorLastDiscoveredFilteredFiles.ToDictionary(fileId => fileId,
+                                    fileId => fileId);
+                        }
 
                         // Terminate the search operation if we are not monitoring for future file changes indefinitely
                         // and either no number of files to wait for was specified, or the number of files discovered is
