@@ -398,7 +398,7 @@ namespace JaldaLin.IO
                     {
                         //There's a change requiring a stability check, but the file has not changed since its last activity was recorded
                         //Check whether the file is still locked
-                        if (TimeSpan.FromTicks(currentElapsedTimestamp - fileState.LastObservedFileActivityTimestamp) >= TimeSpan.FromMilliseconds(MinFileStabilizedIntervalMilliseconds))
+                        if (TimeSpan.FromSeconds((currentElapsedTimestamp - fileState.LastObservedFileActivityTimestamp) / (double)Stopwatch.Frequency) >= TimeSpan.FromMilliseconds(MinFileStabilizedIntervalMilliseconds))
                         {
                             //File has stopped changing, but check if it's locked; if it's locked, we need to wait to report
                             if (!_accessibleOnly || FileSystemUtilities.IsFileAccessible(fileId.FilePath, exclusiveAccessRequired: false))
