@@ -104,6 +104,7 @@ namespace JaldaLin.Multithreading
 				// Reading and replacing the tail under the lock chains each item to exactly its
 				// predecessor, so items run in call order.
 				lastTask = _stateChangeTask;
+				var disposeToken = _disposeCancellationTokenSource.Token;
 				var nextTask = Task.Run(async () =>
 				{
 					// WhenAny waits for the predecessor without rethrowing its fault or
@@ -111,7 +112,7 @@ namespace JaldaLin.Multithreading
 					await Task.WhenAny(lastTask).ConfigureAwait(false);
 					// After disposal, items that have not started yet are cancelled; the item
 					// already executing runs to completion.
-					_disposeCancellationTokenSource.Token.ThrowIfCancellationRequested();
+					disposeToken.ThrowIfCancellationRequested();
 					return await nextStateChangeFunc();
 				}, _disposeCancellationTokenSource.Token);
 				_stateChangeTask = nextTask;
