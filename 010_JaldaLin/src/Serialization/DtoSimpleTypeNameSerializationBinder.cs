@@ -44,9 +44,9 @@ namespace JaldaLin.Serialization
             Requires.NotNull(serializedType, nameof(serializedType));
 
             assemblyName = null;
-            // Only the simple name is written, without namespace or assembly, so a payload carries
-            // e.g. "LoginDto" and resolves only through names registered on this binder.
-            typeName = serializedType.Name;
+            // Only the DataContract name or else the simple name is written, without namespace or assembly,
+            // so a payload carries e.g. "LoginDto" and resolves only through names registered on this binder.
+            typeName = serializedType.GetTypeInfo().GetCustomAttributes(typeof(DataContractAttribute), false).OfType<DataContractAttribute>().FirstOrDefault()?.Name ?? serializedType.Name;
         }
 
         /// <summary>
