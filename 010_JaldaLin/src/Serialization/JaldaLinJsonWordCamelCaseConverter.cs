@@ -47,9 +47,14 @@ namespace JaldaLin.Serialization {
                     modifiedDictionary.Add(camelCaseKey, entryValue);
                 }
 
-                // Serializing the copy through the serializer applies its settings to the entry
-                // values.
-                serializer.Serialize(writer, modifiedDictionary);
+                // Serializing each entry value of the copy through the serializer applies its
+                // settings to the entry values.
+                writer.WriteStartObject();
+                foreach (DictionaryEntry entry in modifiedDictionary) {
+                    writer.WritePropertyName((string)entry.Key);
+                    serializer.Serialize(writer, entry.Value);
+                }
+                writer.WriteEndObject();
                 return;
             }
 
@@ -71,7 +76,10 @@ namespace JaldaLin.Serialization {
             switch (reader.TokenType) {
                 case JsonToken.StartObject: {
                     // Try to deserialize as a dictionary
-                    var readDictionary = serializer.Deserialize(reader, objectType) as IDictionary;
+                    var readDictionary = Activator.CreateInstance(objectType) as IDictionary;
+                    if (readDictionary != null) {
+                        serializer.Populate(reader, readDictionary);
+                    }
 
                     // A deserialized object that is not a dictionary is returned as null.
                     if (readDictionary == null) {
