@@ -219,6 +219,26 @@ namespace JaldaLin.Validations.Metadata
     }
 
     /// <summary>
+    /// Returns the restricted key set rules for keyed collection child validators of the field
+    /// </summary>
+    /// <param name="allFieldRules"></param>
+    /// <param name="fieldName"></param>
+    /// <returns></returns>
+    private static IEnumerable<ValidationRule> GetKeySetRules(IEnumerable<PropertyRule> allFieldRules, string fieldName)
+    {
+      return allFieldRules
+        .SelectMany(fieldRule => fieldRule.Validators)
+        .OfType<ChildValidatorAdaptor>()
+        .Select(adaptor => adaptor.Validator)
+        .OfType<ICollectionValidator>()
+        .Select(collectionValidator => (ValidationRule)new RestrictedKeySetFieldValidationRule(
+          fieldName,
+          collectionValidator.Keys.Select(key => new ValidationKeyDescriptor(key)).ToArray(),
+          null))
+        .ToArray();
+    }
+
+    /// <summary>
     /// Registers metadata for arrays and handles collections item validator when exists
     /// </summary>
     /// <param name="property"></param>
@@ -237,7 +257,7 @@ namespace JaldaLin.Validations.Metadata
       this.Metadata.Fields[nextFieldPath] = new EntityFieldMetadata(
         fieldDisplayName,
         fieldDataType,
-        clientValidationRules.ToArray());
+        clientValidationRules.Concat(GetKeySetRules(allFieldRules, fieldName)).ToArray());
 
       // Array items are addressed with the wildcard suffix, so an array property "Items" registers
       // its element fields under paths like "Items[*].Name".
@@ -277,13 +297,13 @@ namespace JaldaLin.Validations.Metadata
       var fieldDataType = GetFieldType(allFieldRules, propertyType);
       var nextFieldPath = AppendToFieldPath(currentFieldPath, fieldName, collectionKeyType);
       // Index validators run before this field is stored, so nested child paths are registered
-      // first. The concatenated rules built inside are not returned, so this field keeps only its
-      // simple rules.
+      // first. The concatenated rules built inside are not returned, so the key set rules are
+      // added again when this field is stored.
       this.ApplyIndexValidators(allFieldRules, fieldName, nextFieldPath, clientValidationRules);
       this.Metadata.Fields[nextFieldPath] = new EntityFieldMetadata(
         fieldDisplayName,
         fieldDataType,
-        clientValidationRules.ToArray());
+        clientValidationRules.Concat(GetKeySetRules(allFieldRules, fieldName)).ToArray());
     }
 
     /// <summary>
