@@ -24,7 +24,9 @@ namespace JaldaLin.Validations.Serialization {
 
 		public override void BindToName(Type serializedType, out string assemblyName, out string typeName) {
 			assemblyName = null;
-			typeName = serializedType.Name;
+			var attribute = serializedType.GetTypeInfo().GetCustomAttributes(typeof(DataContractAttribute), false)
+				.OfType<DataContractAttribute>().FirstOrDefault();
+			typeName = attribute?.Name ?? serializedType.Name;
 		}
 
 		public override Type BindToType(string assemblyName, string typeName) {
