@@ -37,7 +37,7 @@ namespace JaldaLin.Tests
         [Fact]
         public void UnitsOfWorkShareSingleInstancesAndEachOwnsItsPerLifetimeScopeInstances()
         {
-            // Bound as 003/008 Program do: the root scope through a factory read after Build.
+            // Bound as the main app and launcher Programs do: the root scope through a factory read after Build.
             IUnitOfWorkScope processingScope = null;
             Shared shared;
             using (var container = new AutofacApplicationComponentContainer())
