@@ -10,7 +10,7 @@ namespace JaldaLin.Services.Contracts.DocumentManagement
     public const string Pdf = ".pdf";
     public const string Doc = ".doc";
     public const string Docx = ".docx";
-    public const string Xsl = ".xls";
-    public const string Xslx = ".xlsx";
+    public const string Xls = ".xls";
+    public const string Xlsx = ".xlsx";
   }
 }

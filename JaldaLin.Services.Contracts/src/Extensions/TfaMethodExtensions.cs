@@ -31,11 +31,7 @@ namespace JaldaLin.Services.Contracts.Extensions
         /// </summary>
         public static TfaMethod Set(this TfaMethod bitwiseMethods, TfaMethod method)
         {
-            var baseInt = (int)bitwiseMethods;
-            var flagInt = (int)method;
-            var newInt = baseInt | flagInt;
-            var newTfaMethod = (TfaMethod) newInt;
-            return newTfaMethod;
+            return bitwiseMethods | method;
         }
 
         /// <summary>
@@ -44,11 +40,7 @@ namespace JaldaLin.Services.Contracts.Extensions
         /// </summary>
         public static TfaMethod Clear(this TfaMethod bitwiseMethods, TfaMethod method)
         {
-            var baseInt = (int)bitwiseMethods;
-            var flagInt = (int)method;
-            var newInt = baseInt & ~(flagInt);
-            var newTfaMethod = (TfaMethod) newInt;
-            return newTfaMethod;
+            return bitwiseMethods & ~method;
         }
 
         /// <summary>
