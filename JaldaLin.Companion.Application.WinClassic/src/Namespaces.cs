@@ -1,5 +1,5 @@
-// Namespaces that first-commit files import (ClientBrowserControlEdge: Support; DesignerTestForm:
-// Services.Contracts.Companion.Clients) but take nothing from; declared so the imports resolve.
+// Namespaces that ClientBrowserControlEdge (Support) and DesignerTestForm
+// (Services.Contracts.Companion.Clients) import but take nothing from; declared so the imports resolve.
 
 namespace JaldaLin.Companion.Application.WinClassic.Support
 {

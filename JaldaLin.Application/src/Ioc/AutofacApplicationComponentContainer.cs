@@ -444,7 +444,7 @@ namespace JaldaLin.Application.Ioc
             {
                 // The built container becomes the root unit of work; child units come from
                 // CreateUnitOfWork.
-                _rootScope = new AutoFacUnitOfWork(_currentBuilder.Build());
+                _rootScope = new AutofacUnitOfWork(_currentBuilder.Build());
                 // Clearing the builder closes registration, so every later Bind or IsRegistered
                 // call throws.
                 _currentBuilder = null;
@@ -611,7 +611,7 @@ namespace JaldaLin.Application.Ioc
     /// Utility class that supports Unit of Work by allowing code services to centralize the management of business transaction using a common
     /// root and child scopes.
     /// </summary>
-    internal sealed class AutoFacUnitOfWork : IUnitOfWorkScope
+    internal sealed class AutofacUnitOfWork : IUnitOfWorkScope
     {
         /// <summary>
         /// The root unit wraps the built container; child units wrap nested lifetime scopes.
@@ -621,7 +621,7 @@ namespace JaldaLin.Application.Ioc
         /// <summary>
         /// Setups the Unit of Work for a web request.
         /// </summary>
-        internal AutoFacUnitOfWork(ILifetimeScope scope)
+        internal AutofacUnitOfWork(ILifetimeScope scope)
         {
             // The scope is stored without a null check and is owned by this unit from here on.
             _scope = scope;
@@ -659,7 +659,7 @@ namespace JaldaLin.Application.Ioc
             // The child sees every registration of its parent. SingleInstance components stay
             // shared with the root, while PerLifetimeScope ones are created afresh in the child.
             // The caller must dispose the returned unit.
-            return new AutoFacUnitOfWork(_scope.BeginLifetimeScope());
+            return new AutofacUnitOfWork(_scope.BeginLifetimeScope());
         }
 
         public TInterface TryResolve<TInterface>(params object[] parameters) where TInterface : class

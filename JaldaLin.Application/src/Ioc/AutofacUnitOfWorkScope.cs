@@ -7,14 +7,14 @@ namespace JaldaLin.Application.Ioc
     /// <summary>
     /// Implementation of a unit of work scope.
     /// </summary>
-    internal partial class AutoFacUnitOfWorkScope<T> : IUnitOfWorkScope where T : ILifetimeScope
+    internal partial class AutofacUnitOfWorkScope<T> : IUnitOfWorkScope where T : ILifetimeScope
     {
         private readonly T _scope;
 
         /// <summary>
         /// Wraps the scope without taking ownership. Nothing here disposes it.
         /// </summary>
-        internal AutoFacUnitOfWorkScope(T scope)
+        internal AutofacUnitOfWorkScope(T scope)
         {
             _scope = scope;
         }
@@ -45,7 +45,7 @@ namespace JaldaLin.Application.Ioc
         {
             var newScope = _scope.BeginLifetimeScope();
 
-            return new AutoFacUnitOfWorkScope<ILifetimeScope>(newScope);
+            return new AutofacUnitOfWorkScope<ILifetimeScope>(newScope);
         }
     }
 }

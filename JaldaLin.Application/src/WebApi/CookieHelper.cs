@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
@@ -108,7 +107,7 @@ namespace JaldaLin.Application.WebApi
             Requires.NotNull(cookieContainer, "cookieContainer");
             Requires.NotNull(uri, "uri");
 
-            foreach (Cookie c in cookieContainer.GetCookies(uri).Cast<Cookie>())
+            foreach (Cookie c in cookieContainer.GetCookies(uri))
             {
                 var res = CookieState.CookieStateUnknown;
                 try

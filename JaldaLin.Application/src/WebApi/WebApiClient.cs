@@ -467,8 +467,7 @@ namespace JaldaLin.Application.WebApi
 
             if (string.IsNullOrEmpty(fileToDownloadName))
             {
-                string rawResponseContent = await httpResponseContent.ReadAsStringAsync();
-                return rawResponseContent;
+                return await httpResponseContent.ReadAsStringAsync();
             }
             
             fileToDownloadName = Path.GetFileName(Uri.UnescapeDataString(fileToDownloadName));
@@ -494,9 +493,7 @@ namespace JaldaLin.Application.WebApi
                 await httpResponseStream.CopyToAsync(streamToWriteDownloadedFile, bufferSize: 8192, cancellationToken: cancellationToken);
             }
 
-            string rawRespnseContent = "{\"data\": null, \"metadata\": null, \"errors\": [], \"success\": true}";
-            
-            return rawRespnseContent;
+            return "{\"data\": null, \"metadata\": null, \"errors\": [], \"success\": true}";
         }
 
         private HttpContent PrepareHttpContent(WebApiClientRequest requestOptions, InternalWebApiRequestStatus requestStatus, ref long? fileStreamPosition, out Stream ownedFileUploadStream)

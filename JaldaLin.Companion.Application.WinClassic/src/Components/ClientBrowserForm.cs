@@ -51,8 +51,8 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
         private Microsoft.Extensions.Logging.ILogger _log;
         private System.Windows.Forms.Panel _loadingPanel;
         private System.Windows.Forms.Panel _errorOverlayPanel;
-        private System.Windows.Forms.Label _loadingTextBox;
-        private System.Windows.Forms.Label _errorTextBox;
+        private System.Windows.Forms.Label _loadingLabel;
+        private System.Windows.Forms.Label _errorLabel;
         private ClientBrowserFormStateSupervisor _potentiallyUninitializedFormSupervisor;
         private bool _formSupervisorMonitoringWindowState;
         private readonly JaldaLin.Companion.Configuration.IDebugConfiguration _debugConfiguration;
@@ -160,8 +160,8 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
             // Every caller switches to the UI context before GetFormSupervisorUnsafe, whose
             // check-then-create takes no lock.
             await _uiTaskDispatcher.SwitchToContextAsync();
-            var formState = GetFormSupervisorUnsafe(form);
-            formState.SetWindowState(new HostUiSetWindowPropertiesRequestMessage()
+            var formSupervisor = GetFormSupervisorUnsafe(form);
+            formSupervisor.SetWindowState(new HostUiSetWindowPropertiesRequestMessage()
             {
                 IsVisible = true,
                 HasFocus = true,
@@ -177,9 +177,9 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
             await _initializeSpaTask.ConfigureAwait(false);
             var form = await _formTask.ConfigureAwait(false);
             await _uiTaskDispatcher.SwitchToContextAsync();
-            var formState = GetFormSupervisorUnsafe(request, form);
-            formState.SetWindowState(request.Message);
-            var state = formState.GetWindowState();
+            var formSupervisor = GetFormSupervisorUnsafe(request, form);
+            formSupervisor.SetWindowState(request.Message);
+            var state = formSupervisor.GetWindowState();
             return request.CloneFor(state);
         }
 
@@ -190,8 +190,8 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
             await _initializeSpaTask.ConfigureAwait(false);
             var form = await _formTask.ConfigureAwait(false);
             await _uiTaskDispatcher.SwitchToContextAsync();
-            var formState = GetFormSupervisorUnsafe(request, form);
-            var state = formState.GetWindowState();
+            var formSupervisor = GetFormSupervisorUnsafe(request, form);
+            var state = formSupervisor.GetWindowState();
             return request.CloneFor(state);
         }
 
@@ -375,22 +375,22 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
             if (_potentiallyUninitializedFormSupervisor is object)
                 return _potentiallyUninitializedFormSupervisor;
 
-            var formState = new ClientBrowserFormStateSupervisor(form, _log);
-            _potentiallyUninitializedFormSupervisor = formState;
-            return formState;
+            var formSupervisor = new ClientBrowserFormStateSupervisor(form, _log);
+            _potentiallyUninitializedFormSupervisor = formSupervisor;
+            return formSupervisor;
         }
 
         private ClientBrowserFormStateSupervisor GetFormSupervisorUnsafe(
             IReadOnlyMessageContext request,
             System.Windows.Forms.Form form)
         {
-            var formState = GetFormSupervisorUnsafe(form);
+            var formSupervisor = GetFormSupervisorUnsafe(form);
 
             // Only the first request that reaches here subscribes. Every later window-state
             // notification is sent as an out-of-band clone of that first request's context.
             if (_formSupervisorMonitoringWindowState == false)
             {
-                formState.OnWindowStateChanged += new EventHandler<HostUiWindowPropertiesChangedNotificationMessage>(async (object sender, HostUiWindowPropertiesChangedNotificationMessage ev) =>
+                formSupervisor.OnWindowStateChanged += new EventHandler<HostUiWindowPropertiesChangedNotificationMessage>(async (object sender, HostUiWindowPropertiesChangedNotificationMessage ev) =>
                 {
                     // Yield returns control to whoever raised OnWindowStateChanged before sending.
                     // This async handler catches its own errors because nothing awaits it.
@@ -409,7 +409,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
                 _formSupervisorMonitoringWindowState = true;
             }
 
-            return formState;
+            return formSupervisor;
         }
 
         private System.Threading.Tasks.Task<System.Windows.Forms.Form> InitializeFormAsync()
@@ -430,7 +430,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
                     {
                         // The main window object must actually be a Form, or this cast throws
                         // InvalidCastException.
-                        form.Owner = (System.Windows.Forms.Form)(object)this._mainForm;
+                        form.Owner = (System.Windows.Forms.Form)this._mainForm;
                         form.Name = "JaldaLinCompanion (" + this._clientContext.ClientId + ")";
                         form.Text = "JaldaLin Companion (" + this._clientContext.ClientId + ")";
                         form.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
@@ -567,15 +567,15 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
                         _loadingPanel.Text = "Loading...";
                         _loadingPanel.Visible = true;
                         _loadingPanel.BackColor = System.Drawing.SystemColors.Window;
-                        _loadingTextBox = new System.Windows.Forms.Label();
-                        _loadingTextBox.Text = "Establishing a connection with the JaldaLin servers...";
-                        _loadingTextBox.AutoSize = false;
-                        _loadingTextBox.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-                        _loadingTextBox.Dock = System.Windows.Forms.DockStyle.Fill;
-                        _loadingTextBox.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-                        _loadingTextBox.Size = new System.Drawing.Size(_loadingTextBox.PreferredWidth, _loadingTextBox.PreferredHeight);
-                        _loadingTextBox.ForeColor = Color.Black;
-                        _loadingPanel.Controls.Add(_loadingTextBox);
+                        _loadingLabel = new System.Windows.Forms.Label();
+                        _loadingLabel.Text = "Establishing a connection with the JaldaLin servers...";
+                        _loadingLabel.AutoSize = false;
+                        _loadingLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+                        _loadingLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+                        _loadingLabel.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+                        _loadingLabel.Size = new System.Drawing.Size(_loadingLabel.PreferredWidth, _loadingLabel.PreferredHeight);
+                        _loadingLabel.ForeColor = Color.Black;
+                        _loadingPanel.Controls.Add(_loadingLabel);
                         form.Controls.Add(_loadingPanel);
 
                         _errorOverlayPanel = new System.Windows.Forms.Panel();
@@ -586,15 +586,15 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
                         _errorOverlayPanel.Text = "Error...";
                         _errorOverlayPanel.Visible = true;
                         _errorOverlayPanel.BackColor = System.Drawing.SystemColors.Window;
-                        _errorTextBox = new System.Windows.Forms.Label();
-                        _errorTextBox.Text = "Unable to connect to the JaldaLin servers. Retrying...";
-                        _errorTextBox.AutoSize = false;
-                        _errorTextBox.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-                        _errorTextBox.Dock = System.Windows.Forms.DockStyle.Fill;
-                        _errorTextBox.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-                        _errorTextBox.Size = new System.Drawing.Size(_loadingTextBox.PreferredWidth, _loadingTextBox.PreferredHeight);
-                        _errorTextBox.ForeColor = Color.Black;
-                        _errorOverlayPanel.Controls.Add(_errorTextBox);
+                        _errorLabel = new System.Windows.Forms.Label();
+                        _errorLabel.Text = "Unable to connect to the JaldaLin servers. Retrying...";
+                        _errorLabel.AutoSize = false;
+                        _errorLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+                        _errorLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+                        _errorLabel.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+                        _errorLabel.Size = new System.Drawing.Size(_loadingLabel.PreferredWidth, _loadingLabel.PreferredHeight);
+                        _errorLabel.ForeColor = Color.Black;
+                        _errorOverlayPanel.Controls.Add(_errorLabel);
                         form.Controls.Add(_errorOverlayPanel);
 
                         // Last thing we need is to ensure we're loaded ontop of anything else

@@ -17,7 +17,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
         private readonly SynchronizationContextSwitcher _uiTaskDispatcher;
         private ListView _listView;
         private Panel _panel;
-        private TextBox _detailsLabel;
+        private TextBox _detailsTextBox;
         private const int MaxDebugItemsDisplayed = 10;
 
         public DebugLoggerControl(DebugLogger logProvider, SynchronizationContextSwitcher uiTaskDispatcher)
@@ -52,7 +52,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
                 _listView.Columns.Add("Message", "Message", 5000);
                 _listView.ItemSelectionChanged += ListViewSelectedItemChanged;
 
-                _detailsLabel = new TextBox
+                _detailsTextBox = new TextBox
                 {
                     Height = 150,
                     Multiline = true,
@@ -73,7 +73,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
                 _panel.Controls.Add(_listView);
                 // Docking is laid out in reverse add order. The bottom box therefore takes its 150
                 // pixels first, and the list fills what remains.
-                _panel.Controls.Add(_detailsLabel);
+                _panel.Controls.Add(_detailsTextBox);
             }
 
             return _panel;
@@ -127,11 +127,11 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
 
         private void ListViewSelectedItemChanged(object sender, ListViewItemSelectionChangedEventArgs e)
         {
-            if (_detailsLabel != null)
+            if (_detailsTextBox != null)
             {
                 // Column 2 holds the message. The event fires on both select and deselect, and
                 // either way the box shows that item's full message.
-                _detailsLabel.Text = e.Item?.SubItems[2]?.Text ?? string.Empty;
+                _detailsTextBox.Text = e.Item?.SubItems[2]?.Text ?? string.Empty;
             }
         }
 
@@ -146,7 +146,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Components
                 _logProvider.OnNewEntryLogged -= LogProviderOnNewEntryLogged;
 
                 _listView?.Dispose();
-                _detailsLabel?.Dispose();
+                _detailsTextBox?.Dispose();
                 _panel?.Dispose();
             }
         }

@@ -34,12 +34,12 @@ namespace JaldaLin.Companion.Application.WinClassic.Services
         private readonly AsyncProducerConsumer<HostNotification> _notificationQueue;
         private readonly ConcurrentDictionary<string, HostNotification> _queuedHostNotifications;
         private readonly IGlobalMessageDispatcher _messagePublisher;
-        private readonly GlobalMainForm _mainAppContext;
+        private readonly GlobalMainForm _mainForm;
 
-        public GlobalHostNotificationService(ILogger<GlobalHostNotificationService> logger, IGlobalMessageDispatcher messagePublisher, SynchronizationContextSwitcher uiTaskDispatcher, GlobalMainForm mainAppContext)
+        public GlobalHostNotificationService(ILogger<GlobalHostNotificationService> logger, IGlobalMessageDispatcher messagePublisher, SynchronizationContextSwitcher uiTaskDispatcher, GlobalMainForm mainForm)
         {
             Requires.NotNull(uiTaskDispatcher, nameof(uiTaskDispatcher));
-            Requires.NotNull(mainAppContext, nameof(mainAppContext));
+            Requires.NotNull(mainForm, nameof(mainForm));
             Requires.NotNull(logger, nameof(logger));
             Requires.NotNull(messagePublisher, nameof(messagePublisher));
             _uiTaskDispatcher = uiTaskDispatcher;
@@ -47,7 +47,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Services
             _queuedHostNotifications = new ConcurrentDictionary<string, HostNotification>();
             _notificationQueue = new AsyncProducerConsumer<HostNotification>();
             _messagePublisher = messagePublisher;
-            _mainAppContext = mainAppContext;
+            _mainForm = mainForm;
             // The display loop starts as soon as the service is built and runs until the queue is
             // disposed. Its task is not kept, so failures in it only reach the log.
             Task.Run(async () => { await DisplayNotificationsAsync(); });
@@ -82,8 +82,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Services
                 queuedNotification.Dispose();
                 throw;
             }
-            var response = await Task.FromResult(request.CloneFor(new ToastNotificationCreatedNotificationMessage()));
-            return response;
+            return request.CloneFor(new ToastNotificationCreatedNotificationMessage());
         }
 
         public async Task<IReadOnlyMessageContext<ToastNotificationDestroyedNotificationMessage>> DestroyToastNotificationAsync(
@@ -118,12 +117,11 @@ namespace JaldaLin.Companion.Application.WinClassic.Services
                 .Where(notification => clientId == null || notification.ClientId == clientId)
                 .Select(notification => notification.NotificationId)
                 .ToArray();
-            var fetchedNotificationIds = new ToastNotificationListedNotificationMessage
+            var listedNotificationMessage = new ToastNotificationListedNotificationMessage
             {
                 ToastNotificationIds = notificationIds
             };
-            var response = Task.FromResult(request.CloneFor(fetchedNotificationIds));
-            return response;
+            return Task.FromResult(request.CloneFor(listedNotificationMessage));
         }
 
         public async Task<IReadOnlyMessageContext<ToastNotificationResolvedNotificationMessage>> ResolveToastNotificationsAsync(
@@ -168,7 +166,7 @@ namespace JaldaLin.Companion.Application.WinClassic.Services
                 // The tray icon is read on the UI context. The loop itself then runs on the thread
                 // pool, and each display switches back to the UI context before touching the icon.
                 await _uiTaskDispatcher.SwitchToContextAsync();
-                var notificationIcon = _mainAppContext.TrayIcon;
+                var notificationIcon = _mainForm.TrayIcon;
                 await Task.Run(async () =>
                 {
                     var waitForMore = true;

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using JaldaLin.Companion.Platform;
 using JaldaLin.Validations;
 using Microsoft.Extensions.Logging;
@@ -31,7 +30,7 @@ namespace JaldaLin.Companion.Launcher.WinClassic.Configuration
 
             // No extra variables are passed, so only what the resolver already knows gets
             // expanded.
-            actionSetFolderPath = this._envResolver.ResolveString(actionSetFolderPath, (IReadOnlyDictionary<string, string>)null);
+            actionSetFolderPath = this._envResolver.ResolveString(actionSetFolderPath);
             this.ActionSetFolderPath = actionSetFolderPath;
         }
 

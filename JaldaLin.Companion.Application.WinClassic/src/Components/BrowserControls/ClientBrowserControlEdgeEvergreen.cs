@@ -202,10 +202,10 @@ namespace JaldaLin.Companion.Application.WinClassic.Components.BrowserControls
         private void WebMessageReceived(object? sender, CoreWebView2WebMessageReceivedEventArgs e)
         {
             // Null means the page posted something other than a string; it is logged and dropped.
-            var eventArgs = e.TryGetWebMessageAsString();
-            if(eventArgs != null)
+            var webMessage = e.TryGetWebMessageAsString();
+            if(webMessage != null)
             {
-                BrowserMessageReceived?.Invoke(this, new BrowserMessageReceivedEventArgs(eventArgs));
+                BrowserMessageReceived?.Invoke(this, new BrowserMessageReceivedEventArgs(webMessage));
             }
             else
             {
