@@ -19,13 +19,11 @@ namespace JaldaLin.Extensions
 
             try
             {
-                T finalValue = default(T);
-                string wrappedValue = appSettings[configurationKeyName];
-                if (wrappedValue == null)
+                string rawValue = appSettings[configurationKeyName];
+                if (rawValue == null)
                     throw new JaldaLinConfigurationException($"Configuration element '{configurationKeyName}' could not be found");
 
-                finalValue = GetParsedValue<T>(wrappedValue);
-                return finalValue;
+                return GetParsedValue<T>(rawValue);
             }
             catch (Exception ex) when (!(ex is JaldaLinConfigurationException))
             {
@@ -44,10 +42,10 @@ namespace JaldaLin.Extensions
             try
             {
                 T finalValue = defaultValue;
-                string wrappedValue = appSettings[configurationKeyName];
-                if ((wrappedValue != null) && (!(wrappedValue.ToUpperInvariant() == "AUTO")) && (!(wrappedValue.ToUpperInvariant() == "DEFAULT")))
+                string rawValue = appSettings[configurationKeyName];
+                if ((rawValue != null) && (!(rawValue.ToUpperInvariant() == "AUTO")) && (!(rawValue.ToUpperInvariant() == "DEFAULT")))
                 {
-                    finalValue = GetParsedValue<T>(wrappedValue);
+                    finalValue = GetParsedValue<T>(rawValue);
                 }
                 return finalValue;
             }

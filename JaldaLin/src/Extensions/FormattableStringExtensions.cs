@@ -21,7 +21,7 @@ namespace JaldaLin.Extensions
             var parts = formattableStrings.ToArray();
 
             // constuct a new string, that uses the original parts
-            var formatString = string.Format("{0}", string.Join(separator, Enumerable.Range(0, parts.Length).Select(i => $"{{{i}}}")));
+            var formatString = string.Join(separator, Enumerable.Range(0, parts.Length).Select(i => $"{{{i}}}"));
 
             return FormattableStringFactory.Create(formatString, parts);
         }

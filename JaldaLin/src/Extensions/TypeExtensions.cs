@@ -106,12 +106,10 @@ namespace JaldaLin.Extensions
         {
             // The order is DisplayAttribute, then DisplayNameAttribute, then the member name split
             // into words, so "FirstName" gives "First Name".
-            string displayName =
+            return
                 memberInfo.GetCustomAttribute<DisplayAttribute>(inherit: true)?.GetName()
                 ?? memberInfo.GetCustomAttribute<DisplayNameAttribute>(inherit: true)?.DisplayName
                 ?? memberInfo.Name.ToSeparatedWords();
-
-            return displayName;
         }
 
         /// <summary>

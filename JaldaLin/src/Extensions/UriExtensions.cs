@@ -37,7 +37,7 @@ namespace JaldaLin.Extensions
             // public Uri(Uri baseUri, Uri relativeUri);
             //
             // simply ignores the query string part of the relativeUri
-            var queryStringName = (baseOrRelativeUri.IsAbsoluteUri)
+            var queryParameters = (baseOrRelativeUri.IsAbsoluteUri)
                 ? HttpUtility.ParseQueryString(baseOrRelativeUri.Query)
                 : (baseUri.IsAbsoluteUri)
                     ? HttpUtility.ParseQueryString(baseUri.Query)
@@ -53,10 +53,10 @@ namespace JaldaLin.Extensions
 
             // This compares references, so an empty parsed query still passes and sets an empty
             // Query.
-            if (result.IsAbsoluteUri && queryStringName != _emptyNameValueCollection)
+            if (result.IsAbsoluteUri && queryParameters != _emptyNameValueCollection)
             {
                 var builder = new UriBuilder(result);
-                builder.Query = queryStringName.ToString();
+                builder.Query = queryParameters.ToString();
                 result = builder.Uri;
             }
 

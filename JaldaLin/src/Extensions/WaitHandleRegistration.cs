@@ -43,7 +43,7 @@ namespace JaldaLin.Extensions
 
 			// One pool thread stays blocked until the handle is signaled or the registration is
 			// disposed.
-			Task.Run(new Action(() =>
+			Task.Run(() =>
 			{
 				try
 				{
@@ -76,7 +76,7 @@ namespace JaldaLin.Extensions
 						this._disposeEvent = null;
 					}
 				}
-			}));
+			});
 		}
 		#region Public Properties
 		/// <summary>

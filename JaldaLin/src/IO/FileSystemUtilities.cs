@@ -178,9 +178,8 @@ namespace JaldaLin.IO
             // An empty replacement is accepted here and yields an empty name.
             Requires.NotNull(emptyFileNameReplacement, "emptyFileNameReplacement");
 
-            var sanitizedFileName = InternalSanitizeFileNamePart(fileNameWithoutExtension, emptyFileNameReplacement,
+            return InternalSanitizeFileNamePart(fileNameWithoutExtension, emptyFileNameReplacement,
                 true);
-            return sanitizedFileName;
         }
 
         /// <summary>
@@ -208,9 +207,9 @@ namespace JaldaLin.IO
 
             // Leading and trailing dots are stripped before sanitizing, so ".TXT" gives "txt" and
             // ".tar.gz" gives "tar_gz". This method always applies the strict rules.
-            var sanitizedFileNameWithoutExtension = InternalSanitizeFileNamePart(fileExtension?.Trim('.'),
+            var sanitizedFileExtension = InternalSanitizeFileNamePart(fileExtension?.Trim('.'),
                 emptyExtensionReplacement, false);
-            return sanitizedFileNameWithoutExtension.ToLowerInvariant();
+            return sanitizedFileExtension.ToLowerInvariant();
         }
 
         /// <summary>
@@ -240,9 +239,8 @@ namespace JaldaLin.IO
         {
             Requires.NotNull(emptyFileNameReplacement, "emptyFileNameReplacement");
 
-            var sanitizedFileName = InternalSanitizeFileNamePart(fileNameWithoutExtension, emptyFileNameReplacement,
+            return InternalSanitizeFileNamePart(fileNameWithoutExtension, emptyFileNameReplacement,
                 false);
-            return sanitizedFileName;
         }
 
         /// <summary>
@@ -273,9 +271,8 @@ namespace JaldaLin.IO
             Requires.NotNull(emptyFileNameReplacement, "emptyFileNameReplacement");
             Requires.NotNull(emptyFileExtensionReplacement, "emptyFileExtensionReplacement");
 
-            var sanitizedFileName = InternalSanitizeFileName(fileName, emptyFileNameReplacement,
+            return InternalSanitizeFileName(fileName, emptyFileNameReplacement,
                 emptyFileExtensionReplacement, true);
-            return sanitizedFileName;
         }
 
         /// <summary>
@@ -306,9 +303,8 @@ namespace JaldaLin.IO
             Requires.NotNull(emptyFileNameReplacement, "emptyFileNameReplacement");
             Requires.NotNull(emptyFileExtensionReplacement, "emptyFileExtensionReplacement");
 
-            var sanitizedFileName = InternalSanitizeFileName(fileName, emptyFileNameReplacement,
+            return InternalSanitizeFileName(fileName, emptyFileNameReplacement,
                 emptyFileExtensionReplacement, false);
-            return sanitizedFileName;
         }
 
         /// <summary>
@@ -704,8 +700,7 @@ namespace JaldaLin.IO
             Requires.NotNull(searchOptions, "searchOptions");
 
             // Passing false makes the search first move itself onto the thread pool.
-            var filePaths = await GetFilesAsync(searchOptions, false);
-            return filePaths;
+            return await GetFilesAsync(searchOptions, false);
         }
 
         /// <summary>
@@ -894,10 +889,8 @@ namespace JaldaLin.IO
             var currentFileExtension = Path.GetExtension(filePath)?.ToUpperInvariant()?.Trim('.', ' ');
             // A null entry in fileExtensions throws a NullReferenceException. An empty array never
             // matches.
-            var matches = fileExtensions
+            return fileExtensions
                 .Any(fileExtension => fileExtension.ToUpperInvariant().Trim('.', ' ') == currentFileExtension);
-                
-            return matches;
         }
 
         /// <summary>
@@ -982,7 +975,7 @@ namespace JaldaLin.IO
                     // could not be read. The Where below drops such files, so they neither count
                     // toward the total nor get deleted.
                     long length = -1;
-                    var lastModificationDate = DateTime.MaxValue;
+                    var lastActivityTime = DateTime.MaxValue;
 
                     var isFilePathValid = false;
                     try
@@ -1010,8 +1003,8 @@ namespace JaldaLin.IO
                             length = fileInfo.Length;
                             // The newest of the write, creation and access times is used, so a
                             // file read recently counts as recent even if it was written long ago.
-                            lastModificationDate = fileInfo.LastWriteTime > fileInfo.CreationTime ? fileInfo.LastWriteTime : fileInfo.CreationTime;
-                            lastModificationDate = lastModificationDate > fileInfo.LastAccessTime ? lastModificationDate : fileInfo.LastAccessTime;
+                            lastActivityTime = fileInfo.LastWriteTime > fileInfo.CreationTime ? fileInfo.LastWriteTime : fileInfo.CreationTime;
+                            lastActivityTime = lastActivityTime > fileInfo.LastAccessTime ? lastActivityTime : fileInfo.LastAccessTime;
                         }
                         catch (FileNotFoundException)
                         {
@@ -1025,14 +1018,14 @@ namespace JaldaLin.IO
                         }
                     }
 
-                    return (filePath, length, lastModificationDate);
+                    return (filePath, length, lastActivityTime);
                 })
                 .Where(fileInfo => fileInfo.length >= 0);
 
             // ToArray materializes the lazy query once, so the validator and the FileInfo reads
             // run once per file rather than again for the Sum.
             var orderedFileInfos = fileInfos
-                .OrderBy(fileInfo => fileInfo.lastModificationDate)
+                .OrderBy(fileInfo => fileInfo.lastActivityTime)
                 .ToArray();
 
             var totalSizeInBytes = orderedFileInfos
@@ -1132,8 +1125,7 @@ namespace JaldaLin.IO
 
             // Both parts have had every '.' replaced, so the result holds exactly one dot. The
             // extension keeps its case here, unlike in SanitizeFileExtension.
-            var sanitizedFileName = fileNameWithoutExtension + "." + fileExtensionWithoutDot;
-            return sanitizedFileName;
+            return fileNameWithoutExtension + "." + fileExtensionWithoutDot;
         }
 
         /// <summary>
@@ -1173,10 +1165,9 @@ namespace JaldaLin.IO
             // names or paths, plus '%' and '.'. Either way, each run of replaced characters
             // becomes a single "_": strict rules turn "my file.v2%" into "my file_v2_", and
             // permissive rules keep non-ASCII letters that strict rules replace.
-            var sanitizedFileName = (usePermissiveRules ? _fileNamePermissiveSanitizeRegex : _fileNameStrictSanitizeRegex).Replace(fileNameOrExtensionPart,
+            return (usePermissiveRules ? _fileNamePermissiveSanitizeRegex : _fileNameStrictSanitizeRegex).Replace(fileNameOrExtensionPart,
                     _fileNameSanitizeReplacement)
                 .Trim();
-            return sanitizedFileName;
         }
 
         /// <summary>
@@ -1204,9 +1195,8 @@ namespace JaldaLin.IO
                 // ConfigureAwait(false), so none of its awaits resume on the caller's
                 // synchronization context. This lets the blocking GetFiles wrapper wait for the
                 // result without waiting on a continuation that needs the blocked context.
-                var filePaths = await Task.Run(async () => await GetFilesAsync(searchOptions, true))
+                return await Task.Run(async () => await GetFilesAsync(searchOptions, true))
                     .ConfigureAwait(false);
-                return filePaths;
             }
             
             var discoveredFilteredFiles = new Dictionary<FileSearchFileIdentifier, FileSearchFileIdentifier>();
@@ -1278,9 +1268,7 @@ namespace JaldaLin.IO
                             // notified again. A file that ResolveDiscoveredFiles removed because
                             // its callback asked to retry counts as new here, and its callback
                             // runs again.
-                            FileSearchFileIdentifier file;
-                            if (!discoveredFilteredFiles.TryGetValue(fileId,
-                                out file))
+                            if (!discoveredFilteredFiles.ContainsKey(fileId))
                             {
                                 // Notify callback client of discovered file
                                 // If the user has specified that the callback is thread safe, run recursive callbacks
@@ -1357,25 +1345,25 @@ namespace JaldaLin.IO
         /// FileExtensionFilters when that list is set, and must not match IgnoreFileExtensions when
         /// that list is set. A null list disables its test.
         /// </summary>
-        private static IEnumerable<FileSearchFileIdentifier> ApplyFilter(IEnumerable<FileSearchFileIdentifier> fileInfos,
+        private static IEnumerable<FileSearchFileIdentifier> ApplyFilter(IEnumerable<FileSearchFileIdentifier> fileIds,
             IFileSearchOptions searchOptions)
         {
             // Check importance aborting after every file resolution
             searchOptions.CancellationToken.ThrowIfCancellationRequested();
 
-            foreach (var fileInfo in fileInfos)
+            foreach (var fileId in fileIds)
             {
                 // Apply search filters
-                var fileIncluded = (searchOptions.FileExtensionFilters == null || MatchesExtensionFilters(fileInfo.FilePath,
+                var fileIncluded = (searchOptions.FileExtensionFilters == null || MatchesExtensionFilters(fileId.FilePath,
                                         searchOptions.FileExtensionFilters))
                                     &&
                                     (searchOptions.IgnoreFileExtensions == null ||
-                                        !MatchesExtensionFilters(fileInfo.FilePath,
+                                        !MatchesExtensionFilters(fileId.FilePath,
                                             searchOptions.IgnoreFileExtensions));
 
                 if (fileIncluded)
                 {
-                    yield return fileInfo;
+                    yield return fileId;
                 }
             }
         }
@@ -1424,13 +1412,13 @@ namespace JaldaLin.IO
             }
 
             // Clean up a file task if it has already resolved the notification
-            foreach (var completedFile in notificationTasks.Values.ToArray())
+            foreach (var notificationTask in notificationTasks.Values.ToArray())
             {
-                if (completedFile.IsCompleted)
+                if (notificationTask.IsCompleted)
                 {
                     // Only completed tasks reach this await, so it does not block. A faulted task
                     // rethrows its exception here.
-                    var notificationResult = await completedFile;
+                    var notificationResult = await notificationTask;
                     if (notificationResult.ExcludeFromCurrentSnapshotCycleAndRetry)
                     {
                         // Removing the file from the discovered set makes the next pass treat it
@@ -1438,7 +1426,7 @@ namespace JaldaLin.IO
                         discoveredFiles.Remove(notificationResult.FileId);
                     }
 
-                    notificationTasks.Remove(completedFile);
+                    notificationTasks.Remove(notificationTask);
                 }
             }
         }

@@ -30,7 +30,7 @@ namespace JaldaLin.IO
         private const int MinFileStabilizedIntervalMilliseconds = 4_000;
         private readonly FileAttributes[] _invalidFileAttributes = new FileAttributes[] { FileAttributes.System, FileAttributes.Hidden };
 
-        private readonly string _monitoredFolderToMonitor;
+        private readonly string _monitoredFolder;
         private readonly bool _recursiveWatch;
 
         private volatile bool _isDisposed;
@@ -67,7 +67,7 @@ namespace JaldaLin.IO
         {
             Requires.NotNullOrWhiteSpace(folderToMonitor, nameof(folderToMonitor));
 
-            _monitoredFolderToMonitor = folderToMonitor;
+            _monitoredFolder = folderToMonitor;
             _recursiveWatch = recursiveWatch;
 
             _folderChangesDetectedNotificationSink = new TaskNotificationSink<FileSearchFileIdentifier[]>();
@@ -120,7 +120,7 @@ namespace JaldaLin.IO
                 // failures are expected and are not logged.
                 if (!_isDisposed)
                 {
-                    _optionalLog?.LogWarning(ex, $"The file system watcher failed to signal an error in '{_monitoredFolderToMonitor}'.");
+                    _optionalLog?.LogWarning(ex, $"The file system watcher failed to signal an error in '{_monitoredFolder}'.");
                 }
             }
         }
@@ -135,7 +135,7 @@ namespace JaldaLin.IO
             {
                 if (!_isDisposed)
                 {
-                    _optionalLog?.LogWarning(ex, $"The file system watcher failed to signal a change in '{_monitoredFolderToMonitor}'.");
+                    _optionalLog?.LogWarning(ex, $"The file system watcher failed to signal a change in '{_monitoredFolder}'.");
                     _fileSystemWatcherRequiresReinitialization = true;
                 }
             }
@@ -151,7 +151,7 @@ namespace JaldaLin.IO
             try
             {
                 DisposeFileSystemWatcher();
-                _fileSystemWatcher = new FileSystemWatcher(_monitoredFolderToMonitor);
+                _fileSystemWatcher = new FileSystemWatcher(_monitoredFolder);
                 _fileSystemWatcher.IncludeSubdirectories = _recursiveWatch;
 
                 _fileSystemWatcher.Created += FileSystemWatcherChangeDetected;
@@ -167,7 +167,7 @@ namespace JaldaLin.IO
             }
             catch (Exception ex)
             {
-                _optionalLog?.LogWarning(ex, $"The file system watcher failed to initialize for folder '{_monitoredFolderToMonitor}' but will try again later.");
+                _optionalLog?.LogWarning(ex, $"The file system watcher failed to initialize for folder '{_monitoredFolder}' but will try again later.");
                 // Leaving the field null and the flag set makes the next pass retry the creation.
                 DisposeFileSystemWatcher();
                 _fileSystemWatcherRequiresReinitialization = true;
@@ -214,7 +214,7 @@ namespace JaldaLin.IO
                         {
                             try
                             {
-                                if (Directory.Exists(_monitoredFolderToMonitor))
+                                if (Directory.Exists(_monitoredFolder))
                                 {
                                     //Create the file system watcher object if needed (it might previously failed), before enumerating the folder files
                                     //The file watcher needs to signal changes and pick up new items while/after the enumerate files call is executed below
@@ -231,7 +231,7 @@ namespace JaldaLin.IO
                                     }
 
                                     //Enumerate files and get some file information
-                                    FileSearchFileIdentifier[] newSnapshot = Directory.EnumerateFiles(_monitoredFolderToMonitor, "*", _recursiveWatch ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly)
+                                    FileSearchFileIdentifier[] newSnapshot = Directory.EnumerateFiles(_monitoredFolder, "*", _recursiveWatch ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly)
                                                                      .Select((filePath) =>
                                                                      {
                                                                          try
@@ -245,7 +245,6 @@ namespace JaldaLin.IO
                                                                          }
                                                                      })
                                                                      .Where((fileId) => fileId != null)
-                                                                     .Select((fileId) => fileId)
                                                                      .ToArray();
 
                                     //Analyze the new snapshot and produce modified, current file states
@@ -277,7 +276,7 @@ namespace JaldaLin.IO
 
                                 if (!_isDisposed)
                                 {
-                                    _optionalLog?.LogError(ex, $"The folder monitor for '{_monitoredFolderToMonitor}' experienced a problem.");
+                                    _optionalLog?.LogError(ex, $"The folder monitor for '{_monitoredFolder}' experienced a problem.");
                                 }
                             }
 
@@ -292,8 +291,8 @@ namespace JaldaLin.IO
                             }
 
                             //Wait for a change or timeout
-                            Task fileChangeSignalTask = Task.Delay(currentForceCheckIntervalMilliseconds);
-                            Task completedTask = await Task.WhenAny(fastDetectionTaskSignalRegistration.Task, fileChangeSignalTask).ConfigureAwait(false);
+                            Task forcedCheckDelayTask = Task.Delay(currentForceCheckIntervalMilliseconds);
+                            Task completedTask = await Task.WhenAny(fastDetectionTaskSignalRegistration.Task, forcedCheckDelayTask).ConfigureAwait(false);
                             fastDetectionTaskSignalWasTriggered = completedTask == fastDetectionTaskSignalRegistration.Task;
                         }
                     }
@@ -301,7 +300,7 @@ namespace JaldaLin.IO
             }
             catch (OperationCanceledException)
             {
-                _optionalLog?.LogDebug($"The file monitor for '{_monitoredFolderToMonitor}' was cancelled and is about to exit");
+                _optionalLog?.LogDebug($"The file monitor for '{_monitoredFolder}' was cancelled and is about to exit");
             }
             catch (Exception ex)
             {
@@ -309,7 +308,7 @@ namespace JaldaLin.IO
                 // disposal it is swallowed.
                 if (!_isDisposed)
                 {
-                    _optionalLog?.LogCritical(ex, $"The file monitor for '{_monitoredFolderToMonitor}' experienced a fatal error and will stop.");
+                    _optionalLog?.LogCritical(ex, $"The file monitor for '{_monitoredFolder}' experienced a fatal error and will stop.");
                     throw;
                 }
             }
@@ -444,7 +443,7 @@ namespace JaldaLin.IO
             }
 
             //Re-order the snapshot to report based on discovered file creation dates
-            newSnapshotToReport = currentSnapshotToReport.OrderBy((fileInfo) => fileInfo.FileCreationTime).ToArray();
+            newSnapshotToReport = currentSnapshotToReport.OrderBy(fileId => fileId.FileCreationTime).ToArray();
         }
 
         /// <summary>

@@ -17,9 +17,7 @@ namespace JaldaLin.Logging
             var exceptionType = loggingEvent.ExceptionObject?.GetType().GetTypeInfo();
             // Events without an exception, or when ExceptionType is unset, are denied; matching
             // types and subclasses go on to later filters as Neutral.
-            var decision = exceptionType != null && ExceptionType != null && ExceptionType.GetTypeInfo().IsAssignableFrom(exceptionType) ? FilterDecision.Neutral : FilterDecision.Deny;
-
-            return decision;
+            return exceptionType != null && ExceptionType != null && ExceptionType.GetTypeInfo().IsAssignableFrom(exceptionType) ? FilterDecision.Neutral : FilterDecision.Deny;
         }
     }
 }

@@ -107,8 +107,7 @@ namespace JaldaLin.Multithreading {
             // Prepare the cancellation token source
             using (var cancellationTokenSource = new CancellationTokenSource(maxMillisecondsDelay)) {
                 // Wait for the reader lock with max wait time cancellation token
-                var result = await AcquireReaderLockAsync(cancellationTokenSource.Token).ConfigureAwait(false);
-                return result;
+                return await AcquireReaderLockAsync(cancellationTokenSource.Token).ConfigureAwait(false);
             }
         }
 
@@ -116,8 +115,7 @@ namespace JaldaLin.Multithreading {
             // Prepare the cancellation token source
             using (var cancellationTokenSource = new CancellationTokenSource(maxWaitTime)) {
                 // Wait for the lock with max wait time cancellation token
-                var result = await AcquireReaderLockAsync(cancellationTokenSource.Token).ConfigureAwait(false);
-                return result;
+                return await AcquireReaderLockAsync(cancellationTokenSource.Token).ConfigureAwait(false);
             }
         }
 
@@ -125,8 +123,7 @@ namespace JaldaLin.Multithreading {
             // Prepare the cancellation token source
             using (var cancellationTokenSource = new CancellationTokenSource(maxWaitTime)) {
                 // Wait for the lock with max wait time cancellation token
-                var result = await AcquireWriterLockAsync(cancellationTokenSource.Token).ConfigureAwait(false);
-                return result;
+                return await AcquireWriterLockAsync(cancellationTokenSource.Token).ConfigureAwait(false);
             }
         }
 
@@ -134,8 +131,7 @@ namespace JaldaLin.Multithreading {
             // Prepare the cancellation token source
             using (var cancellationTokenSource = new CancellationTokenSource(maxMillisecondsDelay)) {
                 // Wait for the lock with max wait time cancellation token
-                var result = await AcquireWriterLockAsync(cancellationTokenSource.Token).ConfigureAwait(false);
-                return result;
+                return await AcquireWriterLockAsync(cancellationTokenSource.Token).ConfigureAwait(false);
             }
         }
 

@@ -65,8 +65,7 @@ namespace JaldaLin.Multithreading
 							for (; semaphoreLimitChange < 0; semaphoreLimitChange++)
 							{
 								// Discard the return value, the intent is to (gradually) FIFO-dequeue the tokens in the queue just by requesting them
-								/* ReSharper disable once UnusedVariable */
-								var token = _executionSemaphore.WaitAsync();
+								_ = _executionSemaphore.WaitAsync();
 							}
 						}
 					}

@@ -24,7 +24,7 @@ namespace JaldaLin.Multithreading
 		/// Strips a trailing counter such as "[3]" or "[]" from the hint, so "report[3].txt" starts
 		/// numbering from "report" again.
 		/// </summary>
-		private static readonly Regex _inputFileNameWithCounter = new Regex(@"\[\d*\]$");
+		private static readonly Regex _fileNameCounterSuffixRegex = new Regex(@"\[\d*\]$");
 		private IResourceReservationLockToken<TResource> _activeReservationToken;
 		private readonly string _directory;
 		private readonly string _fileExtension;
@@ -53,7 +53,7 @@ namespace JaldaLin.Multithreading
 			_originalFileNameHint = fileNameHint;
 			// A null hint is treated as empty; a fresh GUID string is passed as the fallback name.
 			_fileNameBase = FileSystemUtilities.PermissiveSanitizeFileNameWithoutExtension(
-				_inputFileNameWithCounter.Replace(Path.GetFileNameWithoutExtension(fileNameHint ?? String.Empty), String.Empty),
+				_fileNameCounterSuffixRegex.Replace(Path.GetFileNameWithoutExtension(fileNameHint ?? String.Empty), String.Empty),
 				Guid.NewGuid().ToString("N", CultureInfo.InvariantCulture));
 			_fileExtension = FileSystemUtilities.SanitizeFileExtension(Path.GetExtension(fileNameHint ?? String.Empty), "dat");
 		}

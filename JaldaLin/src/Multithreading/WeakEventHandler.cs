@@ -70,17 +70,17 @@ namespace JaldaLin.Multithreading
         /// <param name="cancellationToken">The cancellation token.</param>
         public async Task FireAsync(object sender, TArgs args, CancellationToken cancellationToken)
         {
-            EventHandlerContext[] evnetHandlerContexts;
+            EventHandlerContext[] eventHandlerContexts;
             // Copy the contexts under the lock so that handlers added or removed while the event
             // runs don't change the set for this call.
             lock (_eventHandlers)
             {
-                evnetHandlerContexts = _eventHandlers.Values.ToArray();
+                eventHandlerContexts = _eventHandlers.Values.ToArray();
             }
 
             // All handlers start together. The task ends when every handler has finished and
             // faults if any of them faulted. With no handlers it completes at once.
-            await Task.WhenAll(evnetHandlerContexts.Select(handlerContext => handlerContext.FireAsync(sender, args, cancellationToken)));
+            await Task.WhenAll(eventHandlerContexts.Select(handlerContext => handlerContext.FireAsync(sender, args, cancellationToken)));
         }        
         private void Remove(Delegate existingDelegate)
         {

@@ -164,16 +164,16 @@ namespace JaldaLin.Multithreading
 
         private void EnumerateAndCleanWeakReferences(Action<TKey> activeKeyCallback = null)
         {
-            foreach (var key in _weakKeyBag.Keys)
+            foreach (var weakKey in _weakKeyBag.Keys)
             {
                 TKey target;
                 TValue possibleValue;
 
                 // Drop bag entries whose key was collected or whose table entry was removed.
-                if (key.TryGetTarget(out target) == false || _weakTable.TryGetValue(target, out possibleValue) == false)
+                if (weakKey.TryGetTarget(out target) == false || _weakTable.TryGetValue(target, out possibleValue) == false)
                 {
                     object ignoredValue;
-                    _weakKeyBag.TryRemove(key, out ignoredValue);
+                    _weakKeyBag.TryRemove(weakKey, out ignoredValue);
                 }
                 else if (activeKeyCallback != null)
                 {

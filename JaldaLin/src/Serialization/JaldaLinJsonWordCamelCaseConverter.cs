@@ -83,14 +83,13 @@ namespace JaldaLin.Serialization {
 
                     // A deserialized object that is not a dictionary is returned as null.
                     if (readDictionary == null) {
-                        return readDictionary;
+                        return null;
                     }
 
                     // Convert a dictionary
-                    var originalDictionary = readDictionary;
-                    var modifiedDictionary = (IDictionary)Activator.CreateInstance(originalDictionary.GetType());
+                    var modifiedDictionary = (IDictionary)Activator.CreateInstance(readDictionary.GetType());
 
-                    foreach (DictionaryEntry entry in originalDictionary) {
+                    foreach (DictionaryEntry entry in readDictionary) {
                         var key = entry.Key;
                         var entryValue = entry.Value;
 
