@@ -63,10 +63,7 @@ namespace JaldaLin.Companion.Configuration
         {
             get
             {
-                string filePath =
-                    Path.Combine(MainApplicationCurrentVersionFolderPath, MainAppFileName);
-
-                return filePath;
+                return Path.Combine(MainApplicationCurrentVersionFolderPath, MainAppFileName);
             }
         }
 
@@ -76,9 +73,7 @@ namespace JaldaLin.Companion.Configuration
             {
                 // Next and previous versions always live under the root, never beside the running
                 // assembly.
-                string folderPath = Path.Combine(ApplicationRootFolder, "MainAppNext");
-
-                return folderPath;
+                return Path.Combine(ApplicationRootFolder, "MainAppNext");
             }
         }
 
@@ -86,9 +81,7 @@ namespace JaldaLin.Companion.Configuration
         {
             get
             {
-                string folderPath = Path.Combine(ApplicationRootFolder, "MainAppPrevious");
-
-                return folderPath;
+                return Path.Combine(ApplicationRootFolder, "MainAppPrevious");
             }
         }
 
@@ -188,10 +181,7 @@ namespace JaldaLin.Companion.Configuration
         {
             get
             {
-                string filePath =
-                    Path.Combine(LauncherFolderPath, LauncherFileName);
-
-                return filePath;
+                return Path.Combine(LauncherFolderPath, LauncherFileName);
             }
         }
     }

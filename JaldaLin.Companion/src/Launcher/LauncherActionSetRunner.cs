@@ -41,7 +41,7 @@ namespace JaldaLin.Companion.Launcher
         {
             // The whole run happens on the thread pool; the result is awaited with
             // ConfigureAwait(false), so the caller's context is not needed to resume.
-            var by = await Task.Run(async () =>
+            return await Task.Run(async () =>
             {
                 _logger.LogInformation($"Executing action set loaded from '{actionsFolderOrFilePath}'.");
                 
@@ -103,7 +103,7 @@ namespace JaldaLin.Companion.Launcher
                         ProcessUnexpectedException(ex, actionSetState);
                     }
 
-                    var setResult = new LauncherActionSetResult
+                    return new LauncherActionSetResult
                     {
                         IsSuccessful = actionSetState.GetOverallSetCondition(),
                         ActionResults = actionSetState.GetRecordedActionResults(),
@@ -111,8 +111,6 @@ namespace JaldaLin.Companion.Launcher
                         ExecutionStartTime = executionStartTime,
                         ExecutionEndTime = DateTimeOffset.Now
                     };
-
-                    return setResult;
                 }
                 finally
                 {
@@ -126,18 +124,14 @@ namespace JaldaLin.Companion.Launcher
                     }
                 }
             }).ConfigureAwait(false);
-
-            return by;
         }
 
         private LauncherActionSetState LoadActionState(
             LauncherAction[] actions,
             string actionSetFolder)
         {
-            var actionSetState = new LauncherActionSetState(
+            return new LauncherActionSetState(
                 this._envVarResolver, actions, actionSetFolder);
-
-            return actionSetState;
         }
 
         private void ProcessUnexpectedException(

@@ -57,7 +57,7 @@ namespace JaldaLin.Companion.Launcher
             return _envVarResolver.ResolveString(aliasedString,
                 new Dictionary<string, string>()
                 {
-                    { "%CompanionExecutingActionSetFolderPath%", this.ActionSetFolderPath },
+                    { CompanionConstants.ExecutingActionSetFolderPathAlias, this.ActionSetFolderPath },
                 });
         }
 
@@ -144,9 +144,9 @@ namespace JaldaLin.Companion.Launcher
             {
                 // An empty id collection yields true. Because the recorded list is searched, an
                 // action whose failure was cleared still counts as run.
-                return actionIdsToCheck.All((actionIndexToCheck) =>
+                return actionIdsToCheck.All((actionIdToCheck) =>
                 {
-                    return _recordedActionResultsUnsafe.Any((actionThatRan) => actionThatRan.ActionId == actionIndexToCheck);
+                    return _recordedActionResultsUnsafe.Any((actionThatRan) => actionThatRan.ActionId == actionIdToCheck);
                 });
             }
             finally
@@ -167,7 +167,7 @@ namespace JaldaLin.Companion.Launcher
                 // Given ids take precedence, so both exclusions are ignored. An empty id
                 // collection means the whole active set minus the exclusions.
                 if (actionIdsToCheck.Any())
-                    actionsToCheck = _activeActionResultsUnsafe.Where((actionResult) => actionIdsToCheck.Any((indexToCheck) => indexToCheck == actionResult.ActionId));
+                    actionsToCheck = _activeActionResultsUnsafe.Where((actionResult) => actionIdsToCheck.Any((idToCheck) => idToCheck == actionResult.ActionId));
                 else
                 {
                     actionsToCheck = _activeActionResultsUnsafe.Where((actionResult) =>
@@ -198,7 +198,7 @@ namespace JaldaLin.Companion.Launcher
             {
                 IEnumerable<LauncherActionResult?> actionsToCheck;
                 if (actionIdsToCheck.Any())
-                    actionsToCheck = _activeActionResultsUnsafe.Where((actionResult) => actionIdsToCheck.Any((indexToCheck) => indexToCheck == actionResult.ActionId));
+                    actionsToCheck = _activeActionResultsUnsafe.Where((actionResult) => actionIdsToCheck.Any((idToCheck) => idToCheck == actionResult.ActionId));
                 else
                 {
                     actionsToCheck = _activeActionResultsUnsafe.Where((actionResult) =>

@@ -51,23 +51,23 @@ namespace JaldaLin.Companion.MessageHandling
                     errorToReturn = new HostEnvironmentInvalidProcessIdError();
                     break;
 
-                case JaldaLinCompanionHostEnvironmentVariableNotFoundException opexc:
+                case JaldaLinCompanionHostEnvironmentVariableNotFoundException _:
                     errorToReturn = new HostEnvironmentVariableNotFoundError();
                     break;
 
-                case JaldaLinCompanionWebCallRemoteServiceException opexc:
+                case JaldaLinCompanionWebCallRemoteServiceException remoteServiceException:
                     // Each remote error becomes one info entry with its runtime type name and its
                     // full JSON form; a null error list becomes an empty array, so clients never
                     // receive null.
                     errorToReturn = new WebCallServerError
                     {
-                        Errors = opexc.Errors != null
-                            ? opexc.Errors.Select(opError => new WebCallServerErrorInfo
+                        Errors = remoteServiceException.Errors != null
+                            ? remoteServiceException.Errors.Select(remoteError => new WebCallServerErrorInfo
                             {
-                                Type = opError.GetType().Name,
-                                Message = opError.Message,
-                                Details = opError.Details,
-                                SerializedContent = JsonConvert.SerializeObject(opError)
+                                Type = remoteError.GetType().Name,
+                                Message = remoteError.Message,
+                                Details = remoteError.Details,
+                                SerializedContent = JsonConvert.SerializeObject(remoteError)
                             }).ToArray()
                         : Array.Empty<WebCallServerErrorInfo>()
                     };
@@ -97,7 +97,7 @@ namespace JaldaLin.Companion.MessageHandling
                     errorToReturn = new FileWatcherInvalidStateError();
                     break;
 
-                case JaldaLinCompanionFileWatcherDuplicateException opexc:
+                case JaldaLinCompanionFileWatcherDuplicateException _:
                     errorToReturn = new FileWatcherDuplicateError();
                     break;
 

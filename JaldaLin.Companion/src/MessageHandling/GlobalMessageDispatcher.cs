@@ -278,10 +278,9 @@ namespace JaldaLin.Companion.MessageHandling
                 // Assigned inside the try block, so the catch handler finds null if this lookup
                 // fails, and its null-conditional calls then do nothing.
                 requestProcessingStageContext = messageContext.GetContext<ProcessingStageMessageContext>();
-                var identityContext = messageContext.GetContext<IdentityMessageContext>();
                 // The identity lookup happens inside the try block, so a failure in it becomes an
-                // error notification. KeepAlive only keeps the otherwise unused local.
-                GC.KeepAlive(identityContext);
+                // error notification.
+                _ = messageContext.GetContext<IdentityMessageContext>();
                 var clientContext = messageContext.HasContext<ClientIdMessageContext>()
                     ? messageContext.GetContext<ClientIdMessageContext>()
                     : null;
@@ -330,10 +329,10 @@ namespace JaldaLin.Companion.MessageHandling
                     requestProcessingStageContext?.DispatchedToHostTaskSource.TrySetException(e);
                 }
 
-                var errorMessage = GlobalExceptionMapper.ToCompanionError(e);
+                var error = GlobalExceptionMapper.ToCompanionError(e);
                 // The error notification is cloned from the request context, so it is published
                 // through the same path as a normal response.
-                responseContext = messageContext.CloneFor(new ErrorNotificationMessage {Error = errorMessage});
+                responseContext = messageContext.CloneFor(new ErrorNotificationMessage {Error = error});
             }
 
             // On failure responseContext was cloned from the request, so this MessageId is the
@@ -390,8 +389,7 @@ namespace JaldaLin.Companion.MessageHandling
                     _logger.LogDebug($"The global message dispatcher is about to publish message {messageContext}.");
                 }
 
-                var identityContext = messageContext.GetContext<IdentityMessageContext>();
-                GC.KeepAlive(identityContext);
+                _ = messageContext.GetContext<IdentityMessageContext>();
                 requestProcessingStageContext = messageContext.GetContext<ProcessingStageMessageContext>();
                 var clientContext = messageContext.HasContext<ClientIdMessageContext>()
                     ? messageContext.GetContext<ClientIdMessageContext>()

@@ -29,23 +29,21 @@ namespace JaldaLin.Companion.MessageHandling
 
         
         /// <summary>
-        /// Serializes the specified message to accepted string format expected by the controller (JSON-Web-Token string representation). 
+        /// Serializes the specified message to accepted string format expected by the controller (URI-escaped JSON). 
         /// </summary>
         public string SerializeMessage(IReadOnlyMessageContext message)
         {
             Requires.NotNull(message, nameof(message));
 
             #if DEBUG
-            Debug.WriteLine("Serializing message: {0}", string.Join(", ", message.Message.GetType().Name));
+            Debug.WriteLine("Serializing message: {0}", message.Message.GetType().Name);
             #endif
 
             var interopDto = message.ToInteropDto();
 
             var serializedMessage = JsonConvert.SerializeObject(interopDto, _serializerSettings);
 
-            var escapedMessage = Uri.EscapeDataString(serializedMessage);
-
-            return escapedMessage;
+            return Uri.EscapeDataString(serializedMessage);
         }
 
         /// <summary>
@@ -82,7 +80,7 @@ namespace JaldaLin.Companion.MessageHandling
             serializerSettings.TypeNameAssemblyFormatHandling = TypeNameAssemblyFormatHandling.Simple;
             serializerSettings.TypeNameHandling = TypeNameHandling.Auto;
             serializerSettings.SerializationBinder = dtoTypeNameBinder;
-            serializerSettings.ContractResolver = new JaldaLinMessageContractSerializer();
+            serializerSettings.ContractResolver = new JaldaLinMessageContractResolver();
             serializerSettings.DateFormatHandling = DateFormatHandling.IsoDateFormat;
             serializerSettings.MissingMemberHandling = MissingMemberHandling.Ignore;
             serializerSettings.DefaultValueHandling = DefaultValueHandling.Include;

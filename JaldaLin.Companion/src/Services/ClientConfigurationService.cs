@@ -57,8 +57,7 @@ namespace JaldaLin.Companion.Services
             {
                 // The folder format is filled with the client id, so each client gets its own
                 // folder holding "settings.cfg".
-                string output = Path.Combine(string.Format(CultureInfo.CurrentCulture, diskLayoutConfiguration.ClientConfigurationFolderPathFormat, clientContext.ClientId), ConfigurationFileName);
-                return output;
+                return Path.Combine(string.Format(CultureInfo.CurrentCulture, diskLayoutConfiguration.ClientConfigurationFolderPathFormat, clientContext.ClientId), ConfigurationFileName);
             }, System.Threading.LazyThreadSafetyMode.PublicationOnly);
             _taskQueue = new TaskQueue();
             _serializerSettings = GetSerializerSettings();
@@ -134,8 +133,7 @@ namespace JaldaLin.Companion.Services
 
             string configurationKey = request.GetContext<ConfigurationKeyMessageContext>().ConfigurationKey;
 
-            // The cast picks the QueueTask overload that returns the entry to the caller.
-            ClientConfigurationEntryData returnData = await _taskQueue.QueueTask((Func<ClientConfigurationEntryData>)(() =>
+            ClientConfigurationEntryData returnData = await _taskQueue.QueueTask(() =>
             {
                 ClientConfigurationData configurationData = ReadConfiguration();
                 ClientConfigurationDataKeyValue kvp = configurationData.KeyValues.FirstOrDefault(entry => entry.Name == configurationKey);
@@ -163,7 +161,7 @@ namespace JaldaLin.Companion.Services
                     Value = keyValue,
                     IsEncrypted = kvp.IsEncrypted,
                 };
-            }));
+            });
 
             return request.CloneFor(new ConfigurationKeyResolvedNotificationMessage()
             {
@@ -176,7 +174,7 @@ namespace JaldaLin.Companion.Services
             Requires.NotNull(request, nameof(request));
             string configurationKey = request.GetContext<ConfigurationKeyMessageContext>().ConfigurationKey;
 
-            await _taskQueue.QueueTask((Action)(() =>
+            await _taskQueue.QueueTask(() =>
             {
                 // Remove the entry from the client configuration
                 ClientConfigurationData configurationData = ReadConfiguration();
@@ -194,7 +192,7 @@ namespace JaldaLin.Companion.Services
                 // Delete the local file.
                 string keyValueFilePath = GetExternalConfigurationEntryFilePath(configurationKey);
                 FileSystemUtilities.DeleteFile(keyValueFilePath);
-            }));
+            });
 
             return request.CloneFor(new ConfigurationKeyRemovedNotificationMessage());
         }
@@ -203,7 +201,7 @@ namespace JaldaLin.Companion.Services
         {
             Requires.NotNull(request, nameof(request));
 
-            string[] keysRemoved = await _taskQueue.QueueTask((Func<string[]>)(() =>
+            string[] keysRemoved = await _taskQueue.QueueTask(() =>
             {
                 ClientConfigurationData configurationData = ReadConfiguration();
 
@@ -225,7 +223,7 @@ namespace JaldaLin.Companion.Services
                 }
 
                 return entries;
-            }));
+            });
 
             // Notifications are sent only after the queued wipe has finished. The first failed
             // send ends the loop, and the reset is still reported as done.
@@ -263,7 +261,7 @@ namespace JaldaLin.Companion.Services
 
         private JsonSerializerSettings GetSerializerSettings()
         {
-            JsonSerializerSettings output = new JsonSerializerSettings()
+            return new JsonSerializerSettings()
             {
                 DefaultValueHandling = DefaultValueHandling.Ignore,
                 Formatting = Formatting.Indented,
@@ -271,8 +269,6 @@ namespace JaldaLin.Companion.Services
                 DateFormatHandling = DateFormatHandling.IsoDateFormat,
                 MissingMemberHandling = MissingMemberHandling.Ignore,
             };
-
-            return output;
         }
 
         private ClientConfigurationData ReadConfiguration()

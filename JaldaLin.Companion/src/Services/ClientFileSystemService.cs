@@ -213,16 +213,16 @@ namespace JaldaLin.Companion.Services
                         // to know for how many path discovery messages the requester (browser) must wait
                         await response.GetContext<ProcessingStageMessageContext>().DispatchedToBrowserTaskSource.Task;
 
-                        foreach (string dp in filePaths)
+                        foreach (string filePath in filePaths)
                         {
-                            var msg = request.OutOfBandCloneFor(new FileSystemFolderContentsListedEntryDiscoveredNotificationMessage { Path = dp, IsFolder = false });
+                            var msg = request.OutOfBandCloneFor(new FileSystemFolderContentsListedEntryDiscoveredNotificationMessage { Path = filePath, IsFolder = false });
                             await _messagePublisher.SendMessageAsync(msg, false);
                         }
 
 
-                        foreach (string fp in folderPaths)
+                        foreach (string folderPath in folderPaths)
                         {
-                            var msg = request.OutOfBandCloneFor(new FileSystemFolderContentsListedEntryDiscoveredNotificationMessage { Path = fp, IsFolder = true });
+                            var msg = request.OutOfBandCloneFor(new FileSystemFolderContentsListedEntryDiscoveredNotificationMessage { Path = folderPath, IsFolder = true });
                             await _messagePublisher.SendMessageAsync(msg, false);
                         }
                     }
@@ -303,9 +303,7 @@ namespace JaldaLin.Companion.Services
                 InvestigatePathProblem(ex, fileSystemPathContext.Path);
             }
 
-            var response = await Task.FromResult(request.CloneFor(new FileSystemFileCreatedNotificationMessage() { FileLockConfiguration = request.Message.FileLockConfiguration }));
-
-            return response;
+            return request.CloneFor(new FileSystemFileCreatedNotificationMessage() { FileLockConfiguration = request.Message.FileLockConfiguration });
         }
 
         /// <summary>
@@ -474,7 +472,7 @@ namespace JaldaLin.Companion.Services
 
             long responseDataLength = 0;
             long responseDataPosition = 0;
-            string reponseBase64Data = string.Empty;
+            string responseBase64Data = string.Empty;
 
             var fileSystemLockTokenIdentityContext = request.GetContext<FileSystemLockTokenIdentityMessageContext>();
 
@@ -492,14 +490,14 @@ namespace JaldaLin.Companion.Services
                 responseDataPosition = fileStream.Position;
                 var dataBuffer = new byte[request.Message.MaxBytesToRead ?? fileStream.Length - responseDataPosition];
                 responseDataLength = fileStream.Read(dataBuffer, 0, dataBuffer.Length);
-                reponseBase64Data = Convert.ToBase64String(dataBuffer, 0, (int)responseDataLength);
+                responseBase64Data = Convert.ToBase64String(dataBuffer, 0, (int)responseDataLength);
             }
             catch (Exception ex)
             {
                 InvestigatePathProblem(ex, fileLockToken.FileStreamReservationLockToken.FullFilePath);
             }
 
-            return request.CloneFor(new FileSystemFileContentsReadNotificationMessage() { Position = responseDataPosition, BytesRead = responseDataLength, Base64EncodedContents = reponseBase64Data });
+            return request.CloneFor(new FileSystemFileContentsReadNotificationMessage() { Position = responseDataPosition, BytesRead = responseDataLength, Base64EncodedContents = responseBase64Data });
         }
 
         /// <summary>
@@ -1030,7 +1028,7 @@ namespace JaldaLin.Companion.Services
                 case PathTooLongException _:
                     throw new JaldaLinCompanionFileSystemPathNotAccessibleException($"The path '{path}' is too long.", ex);
 
-                case IOException ioex: // this will be thrown if the file is not accessible
+                case IOException _: // this will be thrown if the file is not accessible
                     throw new JaldaLinCompanionFileSystemPathNotAccessibleException($"Path '{path}' is not accessible at this moment.", ex);
 
                 default:

@@ -103,7 +103,7 @@ namespace JaldaLin.Companion.Services
 
                 if (existingFileWatcherInfo == null)
                 {
-                    if (_keyFileWatcherInfos.Values.Any(existingFileWatcherInfo => existingFileWatcherInfo.Configuration.MonitoredPath == newFileWatcherConfiguration.MonitoredPath))
+                    if (_keyFileWatcherInfos.Values.Any(registeredInfo => registeredInfo.Configuration.MonitoredPath == newFileWatcherConfiguration.MonitoredPath))
                         throw new JaldaLinCompanionFileWatcherDuplicateException($"There is already a file watcher monitoring the folder '{newFileWatcherConfiguration.MonitoredPath}'");
 
                     existingFileWatcherInfo = new FileWatcherInfo(
@@ -172,13 +172,13 @@ namespace JaldaLin.Companion.Services
                     return OnFileDiscoveredAsync(filePath, request);
                 }
 
-                var individualCancellationToken = new CancellationTokenSource();
+                var watcherCancellationTokenSource = new CancellationTokenSource();
 
-                fileWatcherInfo.CancellationTokenSource = individualCancellationToken;
+                fileWatcherInfo.CancellationTokenSource = watcherCancellationTokenSource;
 
-                var combinedCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(_disposalCancellationTokenSource.Token, individualCancellationToken.Token);
+                var combinedCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(_disposalCancellationTokenSource.Token, watcherCancellationTokenSource.Token);
 
-                async Task internalCode()
+                async Task MonitorFolderAsync()
                 {
                     try
                     {
@@ -229,11 +229,11 @@ namespace JaldaLin.Companion.Services
                     finally
                     {
                         combinedCancellationTokenSource.Dispose();
-                        individualCancellationToken.Dispose();
+                        watcherCancellationTokenSource.Dispose();
                     }
                 }
 
-                fileWatcherInfo.FileWatcherTask = Task.Run(internalCode);
+                fileWatcherInfo.FileWatcherTask = Task.Run(MonitorFolderAsync);
 
                 var notification = request.CloneFor(
                     new FileWatcherStartedNotificationMessage());

@@ -82,7 +82,7 @@ namespace JaldaLin.Companion.Services
             var boundVariables = !string.IsNullOrEmpty(clientId)
                                     ? new Dictionary<string, string>
                                     {
-                                        { "%CompanionClientDataFolderPath%", String.Format(CultureInfo.CurrentCulture, _diskLayoutConfiguration.ClientFolderPathFormat, clientId) }
+                                        { ExtraCompanionConstants.ClientDataFolder, String.Format(CultureInfo.CurrentCulture, _diskLayoutConfiguration.ClientFolderPathFormat, clientId) }
                                     }
                                     : null;
 
@@ -259,13 +259,13 @@ namespace JaldaLin.Companion.Services
                     : Process.GetProcessesByName(request.Message.ProcessNameFilter);
 
             var processIds = processes
-                                .Select(delegate (Process processInfo)
+                                .Select(delegate (Process process)
                                 {
                                     int? processId = null;
 
                                     try
                                     {
-                                        processId = processInfo.Id;
+                                        processId = process.Id;
                                     }
                                     catch (Exception ex)
                                     {

@@ -137,7 +137,7 @@ namespace JaldaLin.Companion.Services
             var webCallId = request.GetContext<WebCallIdentityMessageContext>().WebCallId;
             Requires.NotNullOrEmpty(webCallId, nameof(webCallId));
 
-            var webCallRegistration = await GetFileUploadAsync(webCallId);
+            var webCallRegistration = await GetWebCallRegistrationAsync(webCallId);
 
             try
             {
@@ -180,7 +180,7 @@ namespace JaldaLin.Companion.Services
             return await _serviceStateTaskQueue.QueueTask(
                 () =>
                 {
-                    var webCallRegistration = GetFileUploadUnsafe(webCallId);
+                    var webCallRegistration = GetWebCallRegistrationUnsafe(webCallId);
                     if (webCallRegistration.WebCallTask != null && !webCallRegistration.IsCompleted)
                     {
                         throw new JaldaLinCompanionWebCallInvalidStateException("The state of the web call is incompatible with the destroy request.");
@@ -206,7 +206,7 @@ namespace JaldaLin.Companion.Services
             var webCallId = request.GetContext<WebCallIdentityMessageContext>().WebCallId;
             Requires.NotNullOrEmpty(webCallId, nameof(webCallId));
 
-            var webCallRegistration = await GetFileUploadAsync(webCallId);
+            var webCallRegistration = await GetWebCallRegistrationAsync(webCallId);
 
             try
             {
@@ -261,8 +261,8 @@ namespace JaldaLin.Companion.Services
                         throw new JaldaLinCompanionWebCallInvalidStateException("A web call with the same id is already in progress.");
                     }
 
-                    if (fileLockId != null && _registeredWebCalls.Values.Any(fileUpload =>
-                        fileUpload.WebCallConfiguration?.FileLockTokenId == fileLockId))
+                    if (fileLockId != null && _registeredWebCalls.Values.Any(webCall =>
+                        webCall.WebCallConfiguration?.FileLockTokenId == fileLockId))
                     {
                         throw new JaldaLinCompanionWebCallInvalidStateException("The file is already used in an upload/download operation.");
                     }
@@ -345,13 +345,13 @@ namespace JaldaLin.Companion.Services
         }
 
         private async Task NotifyProgressReportUnsafeAsync(
-            WebClientCallRegistration fileUploadRegistration,
+            WebClientCallRegistration webCallRegistration,
             WebApiClientRequestProgressReport progressReport)
         {
             try
             {
                 await _messagePublisher.SendMessageAsync(
-                    fileUploadRegistration.StartCallRequest.OutOfBandCloneFor(new WebCallProgressNotificationMessage()
+                    webCallRegistration.StartCallRequest.OutOfBandCloneFor(new WebCallProgressNotificationMessage()
                     {
                         ProgressPercentage = progressReport.Progress,
                     }));
@@ -403,13 +403,13 @@ namespace JaldaLin.Companion.Services
 
         private async Task ExecuteWebCallAsyncUnsafe(WebClientCallRegistration webCall)
         {
-            using (var requestTimeoutTokenCancellationTokenSource =
+            using (var requestTimeoutCancellationTokenSource =
                 webCall.WebCallConfiguration.RequestTimeoutSeconds.HasValue ?
                     new CancellationTokenSource(TimeSpan.FromSeconds(webCall.WebCallConfiguration.RequestTimeoutSeconds.Value)) :
                     new CancellationTokenSource())
             using (var requestCancellationTokenSource =
                     CancellationTokenSource.CreateLinkedTokenSource(
-                        webCall.DisposeCancellationToken, requestTimeoutTokenCancellationTokenSource.Token))
+                        webCall.DisposeCancellationToken, requestTimeoutCancellationTokenSource.Token))
             {
                 await ExecuteWebCallAsyncUnsafe(
                     new Uri(webCall.WebCallConfiguration.CallUri),
@@ -588,17 +588,17 @@ namespace JaldaLin.Companion.Services
             return _activeWebApiClient;
         }
 
-        private Task<WebClientCallRegistration> GetFileUploadAsync(string fileUploadId)
+        private Task<WebClientCallRegistration> GetWebCallRegistrationAsync(string webCallId)
         {
-            Requires.NotNullOrEmpty(fileUploadId, nameof(fileUploadId));
+            Requires.NotNullOrEmpty(webCallId, nameof(webCallId));
 
-            return _serviceStateTaskQueue.QueueTask(() => { return GetFileUploadUnsafe(fileUploadId); });
+            return _serviceStateTaskQueue.QueueTask(() => { return GetWebCallRegistrationUnsafe(webCallId); });
         }
 
-        private WebClientCallRegistration GetFileUploadUnsafe(string fileUploadId)
+        private WebClientCallRegistration GetWebCallRegistrationUnsafe(string webCallId)
         {
-            Requires.NotNullOrEmpty(fileUploadId, nameof(fileUploadId));
-            if (!_registeredWebCalls.TryGetValue(fileUploadId, out var webCallRegistration))
+            Requires.NotNullOrEmpty(webCallId, nameof(webCallId));
+            if (!_registeredWebCalls.TryGetValue(webCallId, out var webCallRegistration))
             {
                 throw new JaldaLinCompanionWebCallNotFoundException("The requested file upload could not be located");
             }

@@ -65,9 +65,7 @@ namespace JaldaLin.Companion.Updater
 
         public UpdaterFileInfo[] GetAllFiles()
         {
-            var result = _gatheredFiles.Value;
-
-            return result;
+            return _gatheredFiles.Value;
         }
     }
 
@@ -77,14 +75,12 @@ namespace JaldaLin.Companion.Updater
         /// Names are compared ignoring case, and the length must match exactly. A null hash skips
         /// the content check, so name and length alone are enough to match.
         /// </summary>
-        public static Boolean IsMatchWith(this UpdaterFileInfo fileInfo, String fileName, Int64 fileLength, String fileCrc)
+        public static Boolean IsMatchWith(this UpdaterFileInfo fileInfo, String fileName, Int64 fileLength, String fileHash)
         {
             Requires.NotNull(fileInfo, "fileInfo");
             Requires.NotNullOrEmpty(fileName, "fileName");
 
-            var result = String.Equals(fileInfo.FileName, fileName, StringComparison.OrdinalIgnoreCase) && fileInfo.FileLength == fileLength && (fileCrc == null || String.Equals(fileInfo.FileHash, fileCrc, StringComparison.Ordinal));
-
-            return result;
+            return String.Equals(fileInfo.FileName, fileName, StringComparison.OrdinalIgnoreCase) && fileInfo.FileLength == fileLength && (fileHash == null || String.Equals(fileInfo.FileHash, fileHash, StringComparison.Ordinal));
         }
 
         public static Boolean IsMatchWith(this UpdaterFileInfo fileInfo, UpdaterFileInfo fileInfoToSearchFor)
@@ -92,22 +88,18 @@ namespace JaldaLin.Companion.Updater
             Requires.NotNull(fileInfo, "fileInfo");
             Requires.NotNull(fileInfoToSearchFor, "fileInfoToSearchFor");
 
-            var result = fileInfo.IsMatchWith(fileInfoToSearchFor.FileName, fileInfoToSearchFor.FileLength, fileInfoToSearchFor.FileHash);
-
-            return result;
+            return fileInfo.IsMatchWith(fileInfoToSearchFor.FileName, fileInfoToSearchFor.FileLength, fileInfoToSearchFor.FileHash);
         }
 
         /// <summary>
         /// Returns the first entry that matches, or null when none does. Duplicate entries are
         /// never reported.
         /// </summary>
-        public static UpdaterFileInfo FindMatch(this UpdaterFileInfo[] fileInfos, String fileName, Int64 fileLength, String fileCrc)
+        public static UpdaterFileInfo FindMatch(this UpdaterFileInfo[] fileInfos, String fileName, Int64 fileLength, String fileHash)
         {
             Requires.NotNull(fileInfos, "fileInfos");
 
-            var result = fileInfos.FirstOrDefault(fileInfo => fileInfo.IsMatchWith(fileName, fileLength, fileCrc));
-
-            return result;
+            return fileInfos.FirstOrDefault(fileInfo => fileInfo.IsMatchWith(fileName, fileLength, fileHash));
         }
 
         public static UpdaterFileInfo FindMatch(this UpdaterFileInfo[] fileInfos, UpdaterFileInfo fileInfoToSearchFor)
@@ -115,9 +107,7 @@ namespace JaldaLin.Companion.Updater
             Requires.NotNull(fileInfos, "fileInfos");
             Requires.NotNull(fileInfoToSearchFor, "fileInfoToSearchFor");
 
-            var result = fileInfos.FirstOrDefault(fileInfo => fileInfo.IsMatchWith(fileInfoToSearchFor));
-
-            return result;
+            return fileInfos.FirstOrDefault(fileInfo => fileInfo.IsMatchWith(fileInfoToSearchFor));
         }
 
         /// <summary>
@@ -154,9 +144,7 @@ namespace JaldaLin.Companion.Updater
             {
                 var hasAnyMatch = itemsToExclude.Any(item =>
                 {
-                    var result = String.Equals(item.RelativeFilePath, sourceItem.RelativeFilePath, StringComparison.OrdinalIgnoreCase) && item.IsMatchWith(sourceItem);
-
-                    return result;
+                    return String.Equals(item.RelativeFilePath, sourceItem.RelativeFilePath, StringComparison.OrdinalIgnoreCase) && item.IsMatchWith(sourceItem);
                 });
 
                 // NOT ANY Match means we continue the iteration!
@@ -180,9 +168,7 @@ namespace JaldaLin.Companion.Updater
             {
                 var hasAnyMatch = itemsToIntersectWith.Any(item =>
                 {
-                    var result = String.Equals(item.RelativeFilePath, sourceItem.RelativeFilePath, StringComparison.OrdinalIgnoreCase) && item.IsMatchWith(sourceItem);
-
-                    return result;
+                    return String.Equals(item.RelativeFilePath, sourceItem.RelativeFilePath, StringComparison.OrdinalIgnoreCase) && item.IsMatchWith(sourceItem);
                 });
 
                 // ANY Match means we continue the iteration!
@@ -244,9 +230,9 @@ namespace JaldaLin.Companion.Updater
 
                 // The depth is the number of separators in the relative path, so "a.txt" is 0 and
                 // "sub/b.txt" is 1.
-                var fileNameOrder = relativePath.Count(nameChar => nameChar == Path.DirectorySeparatorChar || nameChar == Path.AltDirectorySeparatorChar);
+                var depth = relativePath.Count(nameChar => nameChar == Path.DirectorySeparatorChar || nameChar == Path.AltDirectorySeparatorChar);
 
-                var fileInfoLocal = new UpdaterFileInfo
+                var updaterFileInfo = new UpdaterFileInfo
                 {
                     FileName = fileInfo.Name,
                     FullFilePath = fileInfo.FullName,
@@ -259,9 +245,9 @@ namespace JaldaLin.Companion.Updater
                 // shallower files first. For example, "000000000_a.txt" sorts before
                 // "000000001_sub/b.txt". AsParallel does not keep order, so this sort is what
                 // makes the result deterministic.
-                return (fileInfo: fileInfoLocal, fileNameOrder: $"{fileNameOrder:D9}_{relativePath}");
+                return (fileInfo: updaterFileInfo, sortKey: $"{depth:D9}_{relativePath}");
             })
-            .OrderBy(fileInfoOrder => fileInfoOrder.fileNameOrder)
+            .OrderBy(fileInfoOrder => fileInfoOrder.sortKey)
             .Select(fileInfoOrder => fileInfoOrder.fileInfo)
             .ToArray();
 
@@ -289,9 +275,7 @@ namespace JaldaLin.Companion.Updater
 
         protected override UpdaterFileInfo[] GatherFiles()
         {
-            var result = _fileInfos.Value;
-
-            return result;
+            return _fileInfos.Value;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace JaldaLin.Companion.Util
         /// Writes or deletes a value under HKEY_CURRENT_USER and returns true only when the
         /// registry actually changed, so callers can skip change notifications.
         /// </summary>
-        public static bool SetValue(string currentUserSubKeyPath, string valueName, object valueValue)
+        public static bool SetValue(string currentUserSubKeyPath, string valueName, object value)
         {
             var changesOccurred = false;
             var rootKey = Registry.CurrentUser;
@@ -21,9 +21,9 @@ namespace JaldaLin.Companion.Util
             // The key is created only when there is something to write; a removal on a missing key
             // opens nothing and returns false.
             using var registrySubKey = rootKey.OpenSubKey(currentUserSubKeyPath, true)
-                                        ?? (valueValue != null ? rootKey.CreateSubKey(currentUserSubKeyPath, RegistryKeyPermissionCheck.ReadWriteSubTree) : null);
+                                        ?? (value != null ? rootKey.CreateSubKey(currentUserSubKeyPath, RegistryKeyPermissionCheck.ReadWriteSubTree) : null);
 
-            if (valueValue == null)
+            if (value == null)
             {
                 if (registrySubKey == null)
                     return changesOccurred;
@@ -52,9 +52,9 @@ namespace JaldaLin.Companion.Util
                 var existingValue = registrySubKey.GetValue(valueName);
 
                 // Equal values are not rewritten, so repeated registration reports no change.
-                if (existingValue == null || !valueValue.Equals(existingValue))
+                if (existingValue == null || !value.Equals(existingValue))
                 {
-                    registrySubKey.SetValue(valueName, valueValue);
+                    registrySubKey.SetValue(valueName, value);
                     changesOccurred = true;
                 }
             }

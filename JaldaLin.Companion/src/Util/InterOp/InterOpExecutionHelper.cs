@@ -52,9 +52,7 @@ namespace JaldaLin.Companion.Util.InterOp
                 ExecuteAction(action, taskCompletionSource);
             }
 
-            var actionResult = await taskCompletionSource.Task;
-
-            return actionResult;
+            return await taskCompletionSource.Task;
         }
 
         static void ExecuteAction<TResult>(Func<TResult> action, TaskCompletionSource<TResult> taskCompletionSource)

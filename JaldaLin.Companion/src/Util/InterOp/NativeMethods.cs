@@ -118,9 +118,9 @@ namespace JaldaLin.Companion.Util.InterOp
 
 					messageSent = true;
 				}
-				catch (Exception postWindownMsgEx)
+				catch (Exception postMessageEx)
 				{
-					capturedEx = postWindownMsgEx;
+					capturedEx = postMessageEx;
 				}
 			}
 
@@ -198,8 +198,7 @@ namespace JaldaLin.Companion.Util.InterOp
             await InterOpExecutionHelper.ExecuteAsync(
 				() =>
 				{
-					var			shellDispatch	= CreateShell();
-					IShellDispatch4	pShell			= shellDispatch;
+					IShellDispatch4	pShell			= CreateShell();
 					Folder		srcFolder		= null;
 
 					srcFolder = pShell.NameSpace(shellParentName);
@@ -244,8 +243,7 @@ namespace JaldaLin.Companion.Util.InterOp
 
 			var result = await InterOpExecutionHelper.ExecuteAsync(() =>
 			{
-				var			shellDispatch	= CreateShell();
-				IShellDispatch4	pShell			= shellDispatch;
+				IShellDispatch4	pShell			= CreateShell();
 				Folder2		srcFolder		= null;
 
                 try
@@ -266,7 +264,7 @@ namespace JaldaLin.Companion.Util.InterOp
 				{
 					if (srcFolder != null)
                     {
-                        var _ = Marshal.FinalReleaseComObject(srcFolder);
+                        Marshal.FinalReleaseComObject(srcFolder);
 					}
 				}
 			});
@@ -282,8 +280,7 @@ namespace JaldaLin.Companion.Util.InterOp
             await InterOpExecutionHelper.ExecuteAsync(
 				() =>
 				{
-					var			shellDispatch	= CreateShell();
-					IShellDispatch4	pShell			= shellDispatch;
+					IShellDispatch4	pShell			= CreateShell();
 					Folder2		srcFolder		= null;
 
 					try
@@ -301,7 +298,7 @@ namespace JaldaLin.Companion.Util.InterOp
 					{
 						if (srcFolder != null)
 						{
-							var _ = Marshal.FinalReleaseComObject(srcFolder);
+							Marshal.FinalReleaseComObject(srcFolder);
 						}
 					}
 				}
@@ -314,8 +311,7 @@ namespace JaldaLin.Companion.Util.InterOp
 
 			var result = await InterOpExecutionHelper.ExecuteAsync(() =>
 			{
-				var			shellDispatch	= CreateShell();
-				IShellDispatch4	pShell			= shellDispatch;
+				IShellDispatch4	pShell			= CreateShell();
 				Folder		srcFolder		= null;
 
 				// A COMException or a null folder from NameSpace counts as unavailable.
@@ -332,7 +328,7 @@ namespace JaldaLin.Companion.Util.InterOp
 				{
 					if (srcFolder != null)
 					{
-						var _ = Marshal.FinalReleaseComObject(srcFolder);
+						Marshal.FinalReleaseComObject(srcFolder);
 					}
 				}
 			});
@@ -347,8 +343,7 @@ namespace JaldaLin.Companion.Util.InterOp
 			var result = await InterOpExecutionHelper.ExecuteAsync(() =>
 			{
 				var				memberItems		= new List<ShellItem>();
-				var				shellDispatch	= CreateShell();
-				IShellDispatch4	pShell			= shellDispatch;
+				IShellDispatch4	pShell			= CreateShell();
 				Folder			srcFolder		= null;
 
 				try
@@ -381,9 +376,9 @@ namespace JaldaLin.Companion.Util.InterOp
 										{
 											if (targetLinkItem != null)
 											{
-												var _ = Marshal.FinalReleaseComObject(targetLinkItem);
+												Marshal.FinalReleaseComObject(targetLinkItem);
 											}
-											var __ = Marshal.FinalReleaseComObject(folderLinkItem);
+											Marshal.FinalReleaseComObject(folderLinkItem);
 										}
 									}
 									catch (NotImplementedException)
@@ -398,7 +393,7 @@ namespace JaldaLin.Companion.Util.InterOp
 							}
 							finally
 							{
-                                var _ = Marshal.FinalReleaseComObject(item);
+                                Marshal.FinalReleaseComObject(item);
 							}
 						}
 					}
@@ -407,7 +402,7 @@ namespace JaldaLin.Companion.Util.InterOp
 				{
 					if (srcFolder != null)
 					{
-						var _ = Marshal.FinalReleaseComObject(srcFolder);
+						Marshal.FinalReleaseComObject(srcFolder);
 					}
 				}
 
@@ -426,36 +421,36 @@ namespace JaldaLin.Companion.Util.InterOp
 			var result = await InterOpExecutionHelper.ExecuteAsync(() =>
 			{
 				// Any extension in shortcutName is replaced, so "App.exe" becomes "App.lnk".
-				var shortutcutFilePath = Path.ChangeExtension(Path.Combine(shortcutFolderPath, shortcutName), ".lnk");
+				var shortcutFilePath = Path.ChangeExtension(Path.Combine(shortcutFolderPath, shortcutName), ".lnk");
 
 				// The folder is created first so that Save can write the .lnk file.
 				FileSystemUtilities.CreateFolder(shortcutFolderPath);
 
 				var shellDispatch	= CreateWsShell();
 				IWshRuntimeLibrary.IWshShell3 shell	= (IWshRuntimeLibrary.IWshShell3)shellDispatch;
-				IWshRuntimeLibrary.IWshShortcut shlcut	= null;
+				IWshRuntimeLibrary.IWshShortcut shortcut	= null;
 
 				try
 				{
-					shlcut = (IWshRuntimeLibrary.IWshShortcut)shell.CreateShortcut(shortutcutFilePath);
+					shortcut = (IWshRuntimeLibrary.IWshShortcut)shell.CreateShortcut(shortcutFilePath);
 
-					shlcut.TargetPath	= targetFolderPath;
-					shlcut.Description	= shortcutName;
+					shortcut.TargetPath	= targetFolderPath;
+					shortcut.Description	= shortcutName;
 
 					if (!string.IsNullOrEmpty(iconLocation))
 					{
-						shlcut.IconLocation = (iconLocation ?? "");
+						shortcut.IconLocation = iconLocation;
 					}
-					shlcut.Save();
+					shortcut.Save();
 
 					// FullName is the path the shortcut was actually saved to.
-					return shlcut.FullName;
+					return shortcut.FullName;
 				}
 				finally
 				{
-					if (shlcut != null)
+					if (shortcut != null)
                     {
-                        var _ = Marshal.FinalReleaseComObject(shlcut);
+                        Marshal.FinalReleaseComObject(shortcut);
 					}
 				}
 			});

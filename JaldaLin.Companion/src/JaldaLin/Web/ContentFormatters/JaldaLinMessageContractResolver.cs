@@ -5,9 +5,9 @@ using Newtonsoft.Json.Serialization;
 
 namespace JaldaLin.Web.ContentFormatters
 {
-  internal class JaldaLinMessageContractSerializer : CamelCasePropertyNamesContractResolver
+  internal class JaldaLinMessageContractResolver : CamelCasePropertyNamesContractResolver
   {
-    public JaldaLinMessageContractSerializer()
+    public JaldaLinMessageContractResolver()
     {
       // Only property names are camelCased: dictionary keys keep their case, and names set
       // explicitly by attribute stay as written.
@@ -23,9 +23,7 @@ namespace JaldaLin.Web.ContentFormatters
       // Fail fast on a null member before the base resolver builds the property.
       Requires.NotNull(member, nameof(member));
 
-      JsonProperty property = base.CreateProperty(member, memberSerialization);
-
-      return property;
+      return base.CreateProperty(member, memberSerialization);
     }
   }
 }
