@@ -157,9 +157,10 @@ namespace JaldaLin.Tests
                 Assert.Equal(folder, set.FileWatcherConfiguration.MonitoredPath);
                 await page.SendAsync<FileWatcherStartedNotificationMessage>(new FileWatcherStartRequestMessage(), watcher);
                 Assert.Equal(Path.Combine(folder, "arrived.txt"), page.Next<FileWatcherFileAvailableNotificationMessage>().FilePath);
-                // Once reported, a file is not reported again when the next one arrives.
+                // Once reported, a file is not reported again when the next one arrives (if the file
+                // system event is missed, the monitor finds it in its 60 s check and 4 s settling).
                 File.WriteAllText(Path.Combine(folder, "next.txt"), "x");
-                Assert.Equal(Path.Combine(folder, "next.txt"), page.Next<FileWatcherFileAvailableNotificationMessage>().FilePath);
+                Assert.Equal(Path.Combine(folder, "next.txt"), page.Next<FileWatcherFileAvailableNotificationMessage>(timeoutSeconds: 90).FilePath);
                 await page.SendAsync<FileWatcherStoppedNotificationMessage>(new FileWatcherStopRequestMessage(), watcher);
             }
         }
@@ -446,9 +447,9 @@ namespace JaldaLin.Tests
             return Next<T>(reply => reply.GetContext<IdentityMessageContext>().CorrelationMessageId == messageId);
         }
 
-        public T Next<T>(Func<IReadOnlyMessageContext, bool> match = null) where T : NotificationMessage
+        public T Next<T>(Func<IReadOnlyMessageContext, bool> match = null, int timeoutSeconds = 30) where T : NotificationMessage
         {
-            for (var deadline = DateTime.UtcNow.AddSeconds(30); ;)
+            for (var deadline = DateTime.UtcNow.AddSeconds(timeoutSeconds); ;)
             {
                 var found = _unread.FirstOrDefault(message => (message.Message is T || message.Message is ErrorNotificationMessage) && (match == null || match(message)));
                 if (found != null)
