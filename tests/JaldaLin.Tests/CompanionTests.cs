@@ -169,11 +169,14 @@ namespace JaldaLin.Tests
                 };
                 dispatcher.MessageProcessing += onProcessing;
                 host.Resolve<IGlobalInterProcessMessageServer>().StartHandlingIncomingMessages(2000);
-                // A first client that leaves before sending its message does not stop the server.
-                using (var leavingClient = new System.IO.Pipes.NamedPipeClientStream(".", host.Resolve<IInterProcessConfiguration>().InterProcessCommunicationChannelName))
-                    leavingClient.Connect(20000);
-                // Under Mono a client that comes while the server drops the last one is lost with it.
-                await Task.Delay(1000);
+                // A first client with a wrong handshake does not stop the server; it is dropped (read gives -1).
+                var ipc = host.Resolve<IInterProcessConfiguration>();
+                using (var wrongClient = new System.IO.Pipes.NamedPipeClientStream(".", ipc.InterProcessCommunicationChannelName))
+                {
+                    wrongClient.Connect(20000);
+                    wrongClient.Write(new byte[ipc.InterProcessHandshake.Length], 0, ipc.InterProcessHandshake.Length);
+                    Assert.Equal(-1, wrongClient.ReadByte());
+                }
 
                 await host.Resolve<IGlobalInterProcessMessageClient>().SendMessageAsync(new ConfigurationListClientsRequestMessage().CreateContext());
                 Assert.IsType<ConfigurationListClientsRequestMessage>(await received.Task.TimeoutAfter(20000));
