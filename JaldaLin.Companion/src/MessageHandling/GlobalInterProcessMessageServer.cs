@@ -296,10 +296,6 @@ namespace JaldaLin.Companion.MessageHandling
                 finally
                 {
                     pipeStream?.Dispose();
-
-                    // Runs on every path, including continue, so only the very first iteration can
-                    // be fatal.
-                    firstAttempt = false;
                 }
 
                 //
