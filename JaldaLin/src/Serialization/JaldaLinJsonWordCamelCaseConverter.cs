@@ -77,14 +77,12 @@ namespace JaldaLin.Serialization {
                 case JsonToken.StartObject: {
                     // Try to deserialize as a dictionary
                     var readDictionary = Activator.CreateInstance(objectType) as IDictionary;
-                    if (readDictionary != null) {
-                        serializer.Populate(reader, readDictionary);
-                    }
 
-                    // A deserialized object that is not a dictionary is returned as null.
+                    // An object type that is not a dictionary is returned as null.
                     if (readDictionary == null) {
                         return null;
                     }
+                    serializer.Populate(reader, readDictionary);
 
                     // Convert a dictionary
                     var modifiedDictionary = (IDictionary)Activator.CreateInstance(readDictionary.GetType());
